@@ -57,7 +57,7 @@ public class iOSAdapter : MonoBehaviour {
 						Debug.Log("iOSLevels Pack " + i + " " + iOSLevelList[i]);
 						// For example, an average of 250 picks pack 1 (start 181). With 5 reported
 						// levels, the result is 181 + (301 - 181 - 5) = 296.
-						int iOSLevelsLength = packageCount[i] + (packageCount[i+1] - packageCount[i] - iOSLevelList.Count);
+						int iOSLevelsLength = packageCount[i] + (packageCount[Math.Min(i+1, packageCount.Length-1)] - packageCount[i] - iOSLevelList.Count);
 						Debug.Log("iOSLevels Final " + iOSLevelsLength);
 						GameModel.instance.CheckLeveliOS(iOSLevelsLength, iOSLevelList);
 						break;

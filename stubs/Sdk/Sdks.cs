@@ -268,3 +268,37 @@ namespace UnityEngine
 namespace VoxelBusters.Utility { internal static class NamespaceMarker { } }
 namespace VoxelBusters.NativePlugins.Internal { internal static class NamespaceMarker { } }
 namespace Signalphire { internal static class NamespaceMarker { } }
+
+namespace VoxelBusters.Utility
+{
+    public static class StringExtensions { public static string GetPrintableString(this string s) => s ?? "null"; }
+}
+
+namespace Facebook.Unity
+{
+    public static class LoginResult { public const string UserIdKey = "user_id"; }
+}
+
+namespace UTNotifications
+{
+    /// <summary>Local notifications stand-in: a scheduled notification is printed.</summary>
+    public class Manager
+    {
+        public static Manager Instance { get; } = new Manager();
+        public bool Initialize(bool willHandleReceived, int startId = 0, bool incrementalId = false) => true;
+        public void ScheduleNotification(int seconds, string title, string text, int id, IDictionary<string, string> data = null, string profile = null, int badge = -1) =>
+            Debug.Log("Notification in " + seconds + "s: " + title + " " + text);
+    }
+}
+
+/// <summary>Device locale stand-in: this machine's culture.</summary>
+public static class PreciseLocale
+{
+    static System.Globalization.CultureInfo C => System.Globalization.CultureInfo.CurrentCulture;
+    static System.Globalization.RegionInfo R => C.Name == "" ? new System.Globalization.RegionInfo("GR") : new System.Globalization.RegionInfo(C.Name);
+    public static string GetRegion() => R.TwoLetterISORegionName;
+    public static string GetLanguage() => C.TwoLetterISOLanguageName;
+    public static string GetLanguageID() => C.Name;
+    public static string GetCurrencyCode() => R.ISOCurrencySymbol;
+    public static string GetCurrencySymbol() => R.CurrencySymbol;
+}

@@ -41,6 +41,7 @@ namespace UnityEngine
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void Rotate(Vector3 axis, float angle) => eulerAngles += axis * angle;
+        public void Rotate(Vector3 euler) => eulerAngles += euler;
         public void Rotate(float x, float y, float z) => eulerAngles += new Vector3(x, y, z);
         public Vector3 TransformDirection(Vector3 v) => v;
         public Vector3 TransformPoint(Vector3 v) => position + v;
@@ -51,6 +52,7 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
+        public Vector3 anchoredPosition3D { get => anchoredPosition; set => anchoredPosition = value; }
         public Vector2 anchoredPosition, sizeDelta = new Vector2(100, 100), anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f), offsetMin, offsetMax;
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public void GetWorldCorners(Vector3[] c)
@@ -75,6 +77,7 @@ namespace UnityEngine
         public static Vector2 one => new Vector2(1, 1);
         public float magnitude => MathF.Sqrt(x * x + y * y);
         public Vector2 normalized => magnitude == 0 ? zero : this / magnitude;
+        public void Normalize() => this = normalized;
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
@@ -106,6 +109,7 @@ namespace UnityEngine
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
+        public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => magnitude == 0 ? zero : this / magnitude;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
@@ -147,6 +151,7 @@ namespace UnityEngine
     {
         public float x, y, width, height;
         public Rect(float x, float y, float w, float h) { this.x = x; this.y = y; width = w; height = h; }
+        public Rect(Vector2 pos, Vector2 size) : this(pos.x, pos.y, size.x, size.y) { }
     }
 
     public static class Mathf
@@ -357,6 +362,14 @@ namespace UnityEngine
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot) => new Sprite { texture = t, rect = r, name = t?.name };
         public static Sprite Create(Texture2D t, Rect r, Vector2 pivot, float ppu) => Create(t, r, pivot);
     }
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0], normals = new Vector3[0]; public Vector2[] uv = new Vector2[0]; public int[] triangles = new int[0];
+        public void Clear() { vertices = normals = new Vector3[0]; uv = new Vector2[0]; triangles = new int[0]; }
+        public void RecalculateBounds() { }
+        public void RecalculateNormals() { }
+    }
+    public class MeshFilter : Component { public Mesh mesh = new Mesh(); }
     public class Material : Object { public Texture mainTexture; public Color color; }
     public class AudioClip : Object { public float length => 1; }
 
@@ -381,15 +394,52 @@ namespace UnityEngine
         public Vector3 WorldToScreenPoint(Vector3 v) => v;
         public Ray ScreenPointToRay(Vector3 v) => new Ray(v, Vector3.forward);
     }
-    public class Canvas : Behaviour { public int sortingOrder; public bool overrideSorting; public float scaleFactor = 1; }
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public class Canvas : Behaviour { public int sortingOrder; public bool overrideSorting; public float scaleFactor = 1; public Camera worldCamera; public RenderMode renderMode; public Rect pixelRect => new Rect(0, 0, Screen.width, Screen.height); }
+    public static class RectTransformUtility
+    {
+        public static Vector2 WorldToScreenPoint(Camera c, Vector3 p) => p;
+        public static bool RectangleContainsScreenPoint(RectTransform r, Vector2 p, Camera c)
+        {
+            var corners = new Vector3[4]; r.GetWorldCorners(corners);
+            return p.x >= corners[0].x && p.x <= corners[2].x && p.y >= corners[0].y && p.y <= corners[2].y;
+        }
+    }
+    /// <summary>No screen here: a capture writes a blank picture of the screen's size.</summary>
+    public static class ScreenCapture
+    {
+        public static void CaptureScreenshot(string file) => File.WriteAllBytes(Path.Combine(Application.persistentDataPath, file), Texture2D.BlankPng(Screen.width / 10, Screen.height / 10));
+    }
+    /// <summary>No Java VM here: Android calls do nothing and give defaults (the game only makes them on Android).</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        public AndroidJavaObject(string cls, params object[] args) { }
+        public T Call<T>(string m, params object[] args) => default;
+        public void Call(string m, params object[] args) { }
+        public T Get<T>(string f) => default;
+        public T GetStatic<T>(string f) => default;
+        public T CallStatic<T>(string m, params object[] args) => default;
+        public void Dispose() { }
+    }
+    public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string cls) : base(cls) { } }
     public class CanvasGroup : Behaviour { public float alpha = 1; public bool interactable = true, blocksRaycasts = true; }
     public class Renderer : Component { public Material material = new Material(); public bool enabled = true; }
     public class Collider : Component { public bool enabled = true; }
-    public class BoxCollider : Collider { }
-    public class Rigidbody : Component { public Vector3 velocity; public bool isKinematic, useGravity; public void AddForce(Vector3 f) => velocity += f; }
-    public class Collision { public GameObject gameObject; public Collider collider; }
+    public class BoxCollider : Collider { public Vector3 size = Vector3.one; public Bounds bounds => new Bounds { center = transform.position, extents = size * 0.5f }; }
+    public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
+    /// <summary>No physics scene: forces only change the velocity.</summary>
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity; public bool isKinematic, useGravity; public float drag, angularDrag;
+        public void AddForce(Vector3 f, ForceMode m = ForceMode.Force) => velocity += f;
+        public void AddRelativeForce(Vector3 f, ForceMode m = ForceMode.Force) => velocity += f;
+        public void AddExplosionForce(float force, Vector3 at, float radius) => velocity += (transform.position - at).normalized * force;
+    }
+    public struct Bounds { public Vector3 center, extents; }
+    public struct ContactPoint { public Vector3 point, normal; }
+    public class Collision { public GameObject gameObject; public Collider collider; public ContactPoint[] contacts = new ContactPoint[0]; public Vector3 relativeVelocity; }
     public struct Ray { public Vector3 origin, direction; public Ray(Vector3 o, Vector3 d) { origin = o; direction = d; } }
-    public struct RaycastHit { public Transform transform; public Collider collider; public Vector3 point; }
+    public struct RaycastHit { public Transform transform; public Collider collider; public Vector3 point; public float distance; }
     public static class Physics
     {
         /// <summary>No physics scene here: nothing is hit.</summary>
@@ -424,7 +474,7 @@ namespace UnityEngine
     /// <summary>Public fields to and from JSON, through System.Text.Json.</summary>
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions opts = new JsonSerializerOptions { IncludeFields = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowReadingFromString };
+        static readonly JsonSerializerOptions opts = new JsonSerializerOptions { IncludeFields = true, NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowReadingFromString, ReadCommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
         public static string ToJson(object o) => JsonSerializer.Serialize(o, o.GetType(), opts);
         public static string ToJson(object o, bool pretty) => ToJson(o);
         public static T FromJson<T>(string s) => JsonSerializer.Deserialize<T>(s, opts);

@@ -35,6 +35,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
         public static Object FindObjectOfType(Type t) => Engine.AllComponents(true).FirstOrDefault(c => t.IsInstanceOfType(c));
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.AllComponents(true).OfType<T>().ToArray();
+        public static Object[] FindObjectsOfType(Type t) => Engine.AllComponents(true).Where(t.IsInstanceOfType).ToArray();
     }
 
     public class GameObject : Object

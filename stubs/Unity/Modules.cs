@@ -57,7 +57,7 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public Sprite sprite;
+        public Sprite sprite, overrideSprite;
         public float fillAmount = 1;
         public bool preserveAspect;
         public Type type;
@@ -82,6 +82,8 @@ namespace UnityEngine.UI
         public string text = "";
         public bool isFocused;
         public Text textComponent;
+        public delegate char OnValidateInput(string text, int charIndex, char addedChar);
+        public OnValidateInput onValidateInput;
         public UnityEvent<string> onEndEdit = new UnityEvent<string>(), onValueChanged = new UnityEvent<string>();
         public void ActivateInputField() => isFocused = true;
         public void DeactivateInputField() => isFocused = false;

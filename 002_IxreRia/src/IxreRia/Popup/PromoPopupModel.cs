@@ -1,6 +1,6 @@
 /*
  * Holds promo popup data in a Unity component. On Start it passes a built-in JSON string to
- * LoadJSON, which replaces Data with a new PromoPopupData. A string stored in PlayerPrefs under
+ * LoadJSON, which reads it into a new PromoPopupData. A string stored in PlayerPrefs under
  * PopupString can take the same path through LoadJSONFromApp.
  */
 using UnityEngine;
@@ -20,7 +20,7 @@ namespace IxreRia.Popup
 
 		public void LoadJSON( string jsonString)
 		{
-			Data = new PromoPopupData();
+			Data = JsonUtility.FromJson<PromoPopupData>(jsonString);
 		}
 		void LoadJSONFromApp()
 		{

@@ -12,7 +12,6 @@ using System;
 using System.Collections;
 using MiniJSONV;
 using System.Collections.Generic;
-using Utils;
 using DG.Tweening;
 
 namespace IxreRia.Promo
