@@ -47,7 +47,11 @@ public static class Program
                 if (level.UsedAnswers == null || slot < 1 || slot > level.UsedAnswers.Count) { Console.WriteLine("no slot " + slot); continue; }
                 level.UsedAnswers[slot - 1].GetComponent<Button>().Press();
             }
-            else if (Regex.IsMatch(line, "^[A-Za-z][A-Za-z0-9_ ]*$")) control.Clickity(line);
+            else if (Regex.IsMatch(line, "^[A-Za-z][A-Za-z0-9_ ]*$"))
+            {
+                // As in the engine, an exception in the game's code is logged and the loop goes on.
+                try { control.Clickity(line); } catch (Exception e) { Debug.LogException(e); }
+            }
             else { Console.WriteLine("unknown command: " + line); continue; }
             Engine.RunUntilIdle(300);
         }
