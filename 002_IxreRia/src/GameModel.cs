@@ -66,9 +66,6 @@ public class GameModel : MonoBehaviour {
 		if (daily != null) {
 			DailyLevel = JsonUtility.FromJson<GameInfo>(daily.text);
 			DailyLevel.images = LoadImages(DailyLevel.filePrefix, 4);
-			if (DailyLoadedDelgate != null) {
-				DailyLoadedDelgate();
-			}
 		}
 	}
 
