@@ -30,8 +30,7 @@ public static class Scene
         // The answer pad's slots are plain objects in the scene, each one an answer button.
         foreach (var slot in ((Level)shared[typeof(Level)]).Answers.answers)
         {
-            slot.AddComponent<Image>(); slot.AddComponent<Button>(); Child("Text", slot.transform).AddComponent<Text>();
-            Fill(slot.AddComponent<AnswerButtons>(), 1);
+            Fill(Dress(slot, typeof(AnswerButtons)), 1);
         }
         Camera.SetActive(true);
         return Camera;
@@ -76,19 +75,25 @@ public static class Scene
         var g = Child(name, owner);
         if (t == typeof(GameObject)) return g;
         if (depth > 5) return null;
-        if (typeof(GOHelper).IsAssignableFrom(t)) { g.AddComponent<CanvasGroup>(); g.AddComponent<Canvas>(); }
-        if (typeof(Selectable).IsAssignableFrom(t) || t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || t == typeof(BubbleButton)) { g.AddComponent<Image>(); if (t != typeof(Button)) g.AddComponent<Button>(); }
-        if (t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || typeof(Button).IsAssignableFrom(t)) Child("Text", g.GetComponent<Transform>() as Component ?? owner).AddComponent<Text>();
-        var c = g.GetComponent(t) ?? g.AddComponent(t);
+        var c = Dress(g, t);
         if (name.EndsWith("Prefab") || (owner is GameControl && typeof(GOHelper).IsAssignableFrom(t) && IsPopup(name))) g.SetActive(false);
         Fill(c, depth + 1);
         return c;
     }
 
+    /// <summary>Adds component t to g with what it needs around it: a tappable thing gets an Image and a Button, a key, slot or button a Text child.</summary>
+    static Component Dress(GameObject g, Type t)
+    {
+        if (typeof(GOHelper).IsAssignableFrom(t)) { g.AddComponent<CanvasGroup>(); g.AddComponent<Canvas>(); }
+        if (typeof(Selectable).IsAssignableFrom(t) || t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || t == typeof(BubbleButton)) { g.AddComponent<Image>(); if (t != typeof(Button)) g.AddComponent<Button>(); }
+        if (t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || typeof(Button).IsAssignableFrom(t)) Child("Text", g.transform).AddComponent<Text>();
+        return g.GetComponent(t) ?? g.AddComponent(t);
+    }
+
     /// <summary>GameControl instantiates these by name, so they are templates, kept off.</summary>
     static bool IsPopup(string field) => field.EndsWith("Canvas") && field != "HomeCanvasMain" && field != "TopBarCanvas" && field != "DownloadCanvas" && field != "WinScreenCanvas" && field != "GameCanvas" && field != "LetterCanvas" && field != "StoreCanvas";
 
-    public static GameObject Child(string name, Component owner)
+    static GameObject Child(string name, Component owner)
     {
         var g = new GameObject(name);
         g.SetActive(false);

@@ -223,21 +223,27 @@ namespace UnityEngine
         public static int targetFrameRate { get; set; }
     }
 
+    /// <summary>String values by key, kept as JSON in one file under persistentDataPath, read on first use.</summary>
+    public sealed class JsonFileValues
+    {
+        readonly string fileName;
+        Dictionary<string, string> values;
+        public JsonFileValues(string fileName) { this.fileName = fileName; }
+        string FilePath => Path.Combine(Application.persistentDataPath, fileName);
+        public Dictionary<string, string> Values => values ??= File.Exists(FilePath)
+            ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
+        public void Save() => File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+        /// <summary>Forgets the cached values so the next read loads the file again.</summary>
+        public void Reload() => values = null;
+    }
+
     /// <summary>Kept as JSON in playerprefs.json under persistentDataPath.</summary>
     public static class PlayerPrefs
     {
-        static Dictionary<string, string> values;
-        static string File => Path.Combine(Application.persistentDataPath, "playerprefs.json");
-        static Dictionary<string, string> V
-        {
-            get
-            {
-                if (values == null) values = System.IO.File.Exists(File) ? JsonSerializer.Deserialize<Dictionary<string, string>>(System.IO.File.ReadAllText(File)) : new Dictionary<string, string>();
-                return values;
-            }
-        }
+        static readonly JsonFileValues kept = new JsonFileValues("playerprefs.json");
+        static Dictionary<string, string> V => kept.Values;
         static void Put(string k, string v) { V[k] = v; Save(); }
-        public static void Save() => System.IO.File.WriteAllText(File, JsonSerializer.Serialize(V));
+        public static void Save() => kept.Save();
         public static void SetString(string k, string v) => Put(k, v);
         public static void SetInt(string k, int v) => Put(k, v.ToString());
         public static void SetFloat(string k, float v) => Put(k, v.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -248,7 +254,7 @@ namespace UnityEngine
         public static void DeleteKey(string k) { V.Remove(k); Save(); }
         public static void DeleteAll() { V.Clear(); Save(); }
         /// <summary>Forgets the cached values so the next read loads the file again.</summary>
-        public static void Reload() => values = null;
+        public static void Reload() => kept.Reload();
     }
 
     /// <summary>Loads from the Resources folder that ships beside the game's assembly.</summary>
