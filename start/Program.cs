@@ -2,6 +2,9 @@
 //   <Button name>  GameControl.Clickity(name), e.g. Play, Store, Video, buy1letters
 //   <letter>       taps the keyboard key showing it
 //   <number>       taps that answer slot (1 = first)
+//   call <Method>  a popup's own button: calls that public method of the newest open component having it
+//   type <Field> <text>  fills the text field of that name in an open popup
+//   tap <name> [n] taps the n-th (default 1st) shown object of that name (or a copy of it), e.g. ItemPrefab: a promo slider item
 //   photo <file>   the native camera's part: sends OnImageSuccess to CameraShotEventListener
 //   state          prints the game state, wallet, word length and keyboard
 //   quit           ends
@@ -22,7 +25,7 @@ public static class Program
         CameraShotEventListener.onImageSaved += path => Console.WriteLine("photo saved: " + path);
         CameraShotEventListener.onImageLoad += (path, tex) => Console.WriteLine("photo loaded: " + tex.width + "x" + tex.height);
         CameraShotEventListener.onError += err => Console.WriteLine("photo error: " + err);
-        Engine.RunUntilIdle(300);
+        Settle();
         PrintState(control, level);
         string line;
         while (!Application.Quitting && (line = Console.ReadLine()) != null)
@@ -47,21 +50,55 @@ public static class Program
                 if (level.UsedAnswers == null || slot < 1 || slot > level.UsedAnswers.Count) { Console.WriteLine("no slot " + slot); continue; }
                 level.UsedAnswers[slot - 1].GetComponent<Button>().Press();
             }
+            else if (Regex.Match(line, @"^call (\w+)$") is var call && call.Success)
+            {
+                var target = Shown<MonoBehaviour>().LastOrDefault(c => c.GetType().GetMethod(call.Groups[1].Value, Type.EmptyTypes) != null);
+                if (target == null) { Console.WriteLine("nothing open has " + call.Groups[1].Value); continue; }
+                try { target.GetType().GetMethod(call.Groups[1].Value, Type.EmptyTypes).Invoke(target, null); } catch (Exception e) { Debug.LogException(e.InnerException ?? e); }
+            }
+            else if (Regex.Match(line, @"^type (\w+) (.*)$") is var type && type.Success)
+            {
+                var field = Shown<MonoBehaviour>().Select(c => c.GetType().GetField(type.Groups[1].Value)?.GetValue(c)).OfType<InputField>().LastOrDefault();
+                if (field == null) { Console.WriteLine("no open text field " + type.Groups[1].Value); continue; }
+                field.text = type.Groups[2].Value;
+            }
+            else if (Regex.Match(line, @"^tap (\S+)(?: (\d+))?$") is var tap && tap.Success)
+            {
+                var buttons = Shown<Button>().Where(b => b.gameObject.name == tap.Groups[1].Value || b.gameObject.name == tap.Groups[1].Value + "(Clone)").ToList();
+                int n = tap.Groups[2].Success ? int.Parse(tap.Groups[2].Value) : 1;
+                if (n < 1 || n > buttons.Count) { Console.WriteLine("no shown " + tap.Groups[1].Value + " " + n); continue; }
+                buttons[n - 1].Press();
+            }
             else if (Regex.IsMatch(line, "^[A-Za-z][A-Za-z0-9_ ]*$"))
             {
                 // As in the engine, an exception in the game's code is logged and the loop goes on.
                 try { control.Clickity(line); } catch (Exception e) { Debug.LogException(e); }
             }
             else { Console.WriteLine("unknown command: " + line); continue; }
-            Engine.RunUntilIdle(300);
+            Settle();
         }
         return 0;
+    }
+
+    static System.Collections.Generic.IEnumerable<T> Shown<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
+
+    /// <summary>Runs frames until the game is idle; while a web request is out, frames wait for it.</summary>
+    static void Settle()
+    {
+        for (int i = 0; i < 300 || (WWW.Pending > 0 && i < 3000); i++)
+        {
+            if (WWW.Pending > 0) System.Threading.Thread.Sleep(5);
+            Engine.Step();
+            if (i > 2 && !Engine.Busy()) return;
+        }
     }
 
     static void PrintState(GameControl control, Level level)
     {
         var model = GameModel.instance;
         Console.WriteLine($"state {control.GameState} | coins {model.Coins} skips {model.Skips} reveals {model.Reveals}");
+        var promos = IxreRia.Promo.PromotedModel.instance.SliderItems;
+        if (promos.Count > 0) Console.WriteLine($"promo slider: {string.Join(", ", promos.Select((p, i) => (i + 1) + " " + p.ItemID))} ({Shown<Button>().Count(b => b.gameObject.name == "ItemPrefab(Clone)")} shown, tap ItemPrefab <n>)");
         if (level.UsedAnswers != null && (control.GameState == GameStateEnum.Playing || control.GameState == GameStateEnum.Daily))
         {
             Console.WriteLine($"word {level.answerNoSpace.Length} letters | slots [{string.Join(" ", level.UsedAnswers.Select(a => a.isOpen ? "_" : a.letter))}]");

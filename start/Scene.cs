@@ -14,7 +14,13 @@ public static class Scene
 {
     static readonly Dictionary<Type, Component> shared = new Dictionary<Type, Component>();
     /// <summary>How many items an array or list field of a type gets.</summary>
-    static readonly Dictionary<string, int> counts = new Dictionary<string, int> { { "keys", 21 }, { "answers", 22 }, { "bigImages", 5 } };
+    static readonly Dictionary<string, int> counts = new Dictionary<string, int> { { "keys", 21 }, { "answers", 22 }, { "bigImages", 5 }, { "SliderItems", 0 } };
+    /// <summary>The controller each popup template carries (the field's own type when none is named).</summary>
+    static readonly Dictionary<string, Type> controllers = new Dictionary<string, Type> {
+        { "StoreCanvasPrefab", typeof(StoreViewController) }, { "BadRateCanvas", typeof(BadRateController) }, { "ProfileCanvas", typeof(ProfileViewController) },
+        { "NotificationPopup", typeof(NotificationsPopupVC) }, { "FactoryShareCanvas", typeof(SharedLevelViewController) } };
+    /// <summary>Set by the game at run time, empty in the scene.</summary>
+    static readonly HashSet<string> runtime = new HashSet<string> { "GifLoaderInstance" };
 
     public static GameObject Camera;
 
@@ -32,6 +38,8 @@ public static class Scene
         {
             Fill(Dress(slot, typeof(AnswerButtons)), 1);
         }
+        // The home screen shows the promo slider.
+        Fill(Dress(Child("PromotedSlider", ((GameControl)shared[typeof(GameControl)]).HomeCanvasMain), typeof(PromotedSlider)), 1);
         Camera.SetActive(true);
         return Camera;
     }
@@ -48,7 +56,7 @@ public static class Scene
         foreach (var f in SceneFields(owner.GetType()))
         {
             var ft = f.FieldType;
-            if (f.GetValue(owner) != null) continue;
+            if (f.GetValue(owner) != null || runtime.Contains(f.Name)) continue;
             if (Makeable(ft)) f.SetValue(owner, Make(ft, f.Name, owner, depth));
             else if (ft.IsArray && Makeable(ft.GetElementType()))
             {
@@ -60,7 +68,7 @@ public static class Scene
             else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Makeable(ft.GetGenericArguments()[0]))
             {
                 var list = (IList)Activator.CreateInstance(ft);
-                for (int i = 0; i < 4; i++) list.Add(Make(ft.GetGenericArguments()[0], f.Name + i, owner, depth));
+                for (int i = 0; i < (counts.TryGetValue(f.Name, out var c) ? c : 4); i++) list.Add(Make(ft.GetGenericArguments()[0], f.Name + i, owner, depth));
                 f.SetValue(owner, list);
             }
         }
@@ -75,9 +83,13 @@ public static class Scene
         var g = Child(name, owner);
         if (t == typeof(GameObject)) return g;
         if (depth > 5) return null;
-        var c = Dress(g, t);
-        if (name.EndsWith("Prefab") || (owner is GameControl && typeof(GOHelper).IsAssignableFrom(t) && IsPopup(name))) g.SetActive(false);
+        var c = controllers.TryGetValue(name, out var ct) && t.IsAssignableFrom(ct) ? Dress(g, ct) : Dress(g, t);
+        if (ct != null && c.GetType() != ct) Fill(Dress(g, ct), depth + 1);
+        bool prefab = name.EndsWith("Prefab");
+        if (prefab || (owner is GameControl && typeof(GOHelper).IsAssignableFrom(t) && IsPopup(name))) g.SetActive(false);
         Fill(c, depth + 1);
+        // A prefab is an asset, not in the scene; the GIF loader's is saved inactive, so it starts once LoadGif has set it up.
+        if (prefab) Engine.ToAsset(g, name != "GifLoaderPrefab");
         return c;
     }
 

@@ -3193,10 +3193,10 @@ public class GameControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Reuses a live loader by giving it the new callback and calling Init. A new loader only gets
-	/// the callback here, is parented under GameplayWrapper and copies the RectTransform layout of
-	/// GameCanvas.Images[0], so it covers the first image slot; the callback receives (succeeded,
-	/// done).
+	/// Reuses a live loader by giving it the new callback and calling Init. A new loader gets the
+	/// callback, is parented under GameplayWrapper and copies the RectTransform layout of
+	/// GameCanvas.Images[0], so it covers the first image slot, and is then switched on, which runs
+	/// its Init; the callback receives (succeeded, done).
 	/// </summary>
 	public void LoadGif(System.Action<bool, bool> callback)
 	{
@@ -3223,6 +3223,7 @@ public class GameControl : MonoBehaviour {
 		rt.offsetMin = fromRT.offsetMin;
 		rt.offsetMax = fromRT.offsetMax;
 		rt.sizeDelta = fromRT.sizeDelta;
+		GifLoaderInstance.gameObject.SetActive (true);
 	}
 
 	/// <summary>

@@ -67,6 +67,7 @@ public class GameModel : MonoBehaviour {
 			DailyLevel = JsonUtility.FromJson<GameInfo>(daily.text);
 			DailyLevel.images = LoadImages(DailyLevel.filePrefix, 4);
 		}
+		GifLoaderModel.Instance.Preload();
 	}
 
 	public void Save() {

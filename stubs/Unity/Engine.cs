@@ -344,6 +344,8 @@ namespace UnityEngine
                     if (f.IsInitOnly && f.FieldType.IsGenericType) continue;
                     var v = f.GetValue(src);
                     if (map != null && v != null && map.TryGetValue(v, out var mapped)) v = mapped;
+                    // Listeners added at run time are not copied: the copy gets its own empty event.
+                    else if (map != null && IsEvent(v?.GetType())) v = Activator.CreateInstance(v.GetType());
                     else if (map != null && v is Array arr && arr.Length > 0 && (arr.GetValue(0) is Object))
                     {
                         var na = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
@@ -360,6 +362,7 @@ namespace UnityEngine
                 }
         }
 
+        static bool IsEvent(Type t) => t != null && (t.Namespace == "UnityEngine.Events" || IsEvent(t.BaseType));
         /// <summary>Runs one frame: Start for new behaviours, Update, coroutines and invokes.</summary>
         public static void Step()
         {
@@ -395,6 +398,13 @@ namespace UnityEngine
         }
         public static bool Busy() =>
             AllComponents(true).OfType<MonoBehaviour>().Any(m => m.coroutines.Count > 0 || m.invokes.Any(x => x.repeat < 0)) || DG.Tweening.DOTween.Active > 0 || WWW.Pending > 0;
+        /// <summary>Takes an object built inactive out of the scene as a prefab asset: nothing runs on it, and its copies come out with the given activeSelf.</summary>
+        public static void ToAsset(GameObject g, bool activeSelf)
+        {
+            g.transform.SetParent(null);
+            roots.Remove(g);
+            g.active = activeSelf;
+        }
         /// <summary>Forgets the whole scene (for tests).</summary>
         public static void Reset() { foreach (var r in roots.ToArray()) if (!r.destroyed && r.transform.parent == null) Destroy(r); roots.Clear(); DG.Tweening.DOTween.KillAll(); }
     }

@@ -1,7 +1,8 @@
 // Stand-in for the game's web servers: one local HttpListener answering the addresses the game
 // calls. The WWW stand-in sends https://host/path here as /host/path (see IXRERIA_SERVER).
 // Answers are computed from the request and what earlier requests stored (kept in memory);
-// plain files (promo feed, images, downloadable packs) come from the data/ folder.
+// plain files come from the data/ folder: the promo feed and its images, the downloadable packs,
+// the GIF levels (giflevels/) and their clips, and the gift boxes (giftboxes/).
 // Start: dotnet run --project stubs/server [port]   (default 5080)
 using System;
 using System.Collections.Generic;
@@ -15,10 +16,10 @@ static class Server
 {
     static readonly Dictionary<string, string> players = new Dictionary<string, string>();      // userID -> userName
     static readonly Dictionary<string, string> facebook = new Dictionary<string, string>();     // facebookID -> userID
+    static readonly Dictionary<string, string> shared = new Dictionary<string, string>();       // userID -> its '~'-joined created levels
     static readonly Dictionary<string, int> likes = new Dictionary<string, int>();
-    static readonly List<string> levels = new List<string>();                                   // shared levels, as sent
-    static readonly List<string> pushes = new List<string>(), mails = new List<string>();
-    static readonly Dictionary<string, Dictionary<string, object>> giftBoxes = new Dictionary<string, Dictionary<string, object>>();
+    static readonly Dictionary<string, Dictionary<string, object>> gifLevels = new Dictionary<string, Dictionary<string, object>>(); // Level_ID -> level
+    static readonly List<string> pushes = new List<string>(), mails = new List<string>(), giftBoxesServed = new List<string>();
     static readonly string data = Path.Combine(AppContext.BaseDirectory, "data");
 
     static void Main(string[] args)
@@ -26,6 +27,11 @@ static class Server
         var port = args.Length > 0 ? args[0] : "5080";
         var listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+        foreach (var f in Directory.Exists(Path.Combine(data, "giflevels")) ? Directory.GetFiles(Path.Combine(data, "giflevels"), "*.json") : new string[0])
+        {
+            var level = JsonSerializer.Deserialize<Dictionary<string, object>>(File.ReadAllText(f));
+            gifLevels[level["Level_ID"].ToString()] = level;
+        }
         listener.Start();
         Console.WriteLine("game-server stand-in on http://127.0.0.1:" + port);
         while (true)
@@ -46,6 +52,7 @@ static class Server
     static Dictionary<string, JsonElement> Json(string body) =>
         string.IsNullOrWhiteSpace(body) ? new Dictionary<string, JsonElement>() : JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(body);
     static string Field(Dictionary<string, JsonElement> d, string k) => d.TryGetValue(k, out var v) ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.ToString()) : "";
+    static int Count(Dictionary<string, object> level, string key) => level.TryGetValue(key, out var v) ? int.Parse(v.ToString()) : 0;
     static byte[] Text(string s) => Encoding.UTF8.GetBytes(s);
 
     static byte[] Answer(string path, string body, ref int status)
@@ -54,13 +61,17 @@ static class Server
         switch (path)
         {
             case "player.example/social/register":
+            {
+                string id = Field(d, "userID");
+                if (id == "") return Text("fail");
+                players[id] = players.GetValueOrDefault(id, "xx");
+                return Text("registered " + id + " (" + Field(d, "language") + ")");
+            }
             case "player.example/social/usernameRegister":
             {
                 string id = Field(d, "userID"), name = Field(d, "userName");
-                if (id == "") return Text("fail");
-                if (name != "" && players.Any(p => p.Value == name && p.Key != id)) return Text("fail");
-                players[id] = name != "" ? name : (players.TryGetValue(id, out var old) ? old : "xx");
-                return Text(players[id]);
+                if (id == "" || name == "" || players.Any(p => p.Value == name && p.Key != id)) return Text("fail");
+                return Text(players[id] = name);
             }
             case "player.example/social/facebookCheck":
             {
@@ -72,45 +83,54 @@ static class Server
                 return Text("ok");
             case "player.example/social/allLevels":
             {
-                if (d.TryGetValue("levels", out var sent) && sent.ValueKind == JsonValueKind.Array)
-                    foreach (var l in sent.EnumerateArray()) if (!levels.Contains(l.GetRawText())) levels.Add(l.GetRawText());
                 string user = Field(d, "userID");
-                var mine = levels.Where(l => user == "" || l.Contains("\"" + user + "\""));
-                return Text(Uri.EscapeDataString(string.Join("~", mine)));
+                if (Field(d, "action") == "put")
+                {
+                    shared[user] = Uri.UnescapeDataString(Field(d, "data"));
+                    return Text("saved " + shared[user].Split('~').Length + " levels for " + user);
+                }
+                return shared.TryGetValue(user, out var levels) ? Text(Uri.EscapeDataString(levels)) : Text("fail");
             }
             case "player.example/social/like":
             case "player.example/social/classicLike":
             {
-                string id = Field(d, "levelID") + "/" + Field(d, "language");
+                string level = Field(d, "level"), id = path.EndsWith("classicLike") ? level + "/" + Field(d, "language") : level;
                 likes[id] = likes.GetValueOrDefault(id) + (Field(d, "dislike") == "1" ? -1 : 1);
-                return Text(likes[id].ToString());
+                if (gifLevels.TryGetValue(level, out var gif)) gif["Like"] = likes[id];
+                return Text(likes[id] + " likes for " + id);
             }
             case "player.example/social/helppush":
             case "player.example/social/push":
+            {
                 pushes.Add(body);
-                return Text("sent " + pushes.Count);
+                if (gifLevels.TryGetValue(Field(d, "levelID"), out var gif)) gif["Wins"] = Count(gif, "Wins") + 1;
+                return Text("push " + pushes.Count + " sent to " + Field(d, "userID") + (Field(d, "name") != "" ? " from " + Field(d, "name") : ""));
+            }
             case "giftbox-api.example/dev/giftbox":
             {
-                string id = Field(d, "id");
-                if (id == "") id = (giftBoxes.Count + 1).ToString();
-                if (!giftBoxes.TryGetValue(id, out var box)) giftBoxes[id] = box = new Dictionary<string, object> { ["id"] = id, ["created"] = DateTime.UtcNow.ToString("o"), ["claimed"] = false };
-                if (Field(d, "claim") == "true" || Field(d, "claim") == "1") box["claimed"] = true;
-                foreach (var p in d) if (p.Key != "id" && p.Key != "claim") box[p.Key] = p.Value.ToString();
-                return Text(JsonSerializer.Serialize(box));
+                string id = Field(d, "GiftBoxID"), box = Path.Combine(data, "giftboxes", Path.GetFileName(id) + ".json");
+                if (id == "" || !File.Exists(box)) { status = 404; return Text("fail"); }
+                giftBoxesServed.Add(id);
+                return File.ReadAllBytes(box);
             }
             case "time.example/Time":
                 return Text(DateTime.UtcNow.ToString("o"));
             case "app.example/emailv2":
                 mails.Add(body);
-                return Text("sent " + mails.Count);
+                return Text("mail " + mails.Count + " sent from " + Uri.UnescapeDataString(Field(d, "sender")));
             case "gif.levels-server.example/":
-                levels.Add(body);
-                return Text(JsonSerializer.Serialize(new { Level_ID = levels.Count.ToString() }));
+            {
+                // A level's counts (and, for a known level, the level itself).
+                string id = Field(d, "id");
+                return Text(JsonSerializer.Serialize(gifLevels.TryGetValue(id, out var gif) ? gif : new Dictionary<string, object> { ["Level_ID"] = id }));
+            }
             case "gifs.example/randomGif/":
             {
-                var gifs = levels.Where(l => l.Contains("img_1")).ToList();
+                var gifs = gifLevels.Values.Where(g => g["Language"].ToString() == Field(d, "Language")).ToList();
                 if (gifs.Count == 0) { status = 404; return Text("fail"); }
-                return Text(gifs[new Random().Next(gifs.Count)]);
+                var gif = gifs[new Random().Next(gifs.Count)];
+                gif["Plays"] = Count(gif, "Plays") + 1;
+                return Text(JsonSerializer.Serialize(gif));
             }
         }
         string file = Path.GetFullPath(Path.Combine(data, path));
