@@ -25,7 +25,7 @@ public static class Program
         CameraShotEventListener.onImageSaved += path => Console.WriteLine("photo saved: " + path);
         CameraShotEventListener.onImageLoad += (path, tex) => Console.WriteLine("photo loaded: " + tex.width + "x" + tex.height);
         CameraShotEventListener.onError += err => Console.WriteLine("photo error: " + err);
-        Settle();
+        Engine.RunUntilIdle(300);
         PrintState(control, level);
         string line;
         while (!Application.Quitting && (line = Console.ReadLine()) != null)
@@ -52,9 +52,9 @@ public static class Program
             }
             else if (Regex.Match(line, @"^call (\w+)$") is var call && call.Success)
             {
-                var target = Shown<MonoBehaviour>().LastOrDefault(c => c.GetType().GetMethod(call.Groups[1].Value, Type.EmptyTypes) != null);
-                if (target == null) { Console.WriteLine("nothing open has " + call.Groups[1].Value); continue; }
-                try { target.GetType().GetMethod(call.Groups[1].Value, Type.EmptyTypes).Invoke(target, null); } catch (Exception e) { Debug.LogException(e.InnerException ?? e); }
+                var target = Shown<MonoBehaviour>().Select(c => (c, m: c.GetType().GetMethod(call.Groups[1].Value, Type.EmptyTypes))).LastOrDefault(t => t.m != null);
+                if (target.m == null) { Console.WriteLine("nothing open has " + call.Groups[1].Value); continue; }
+                try { target.m.Invoke(target.c, null); } catch (Exception e) { Debug.LogException(e.InnerException ?? e); }
             }
             else if (Regex.Match(line, @"^type (\w+) (.*)$") is var type && type.Success)
             {
@@ -75,23 +75,12 @@ public static class Program
                 try { control.Clickity(line); } catch (Exception e) { Debug.LogException(e); }
             }
             else { Console.WriteLine("unknown command: " + line); continue; }
-            Settle();
+            Engine.RunUntilIdle(300);
         }
         return 0;
     }
 
     static System.Collections.Generic.IEnumerable<T> Shown<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
-
-    /// <summary>Runs frames until the game is idle; while a web request is out, frames wait for it.</summary>
-    static void Settle()
-    {
-        for (int i = 0; i < 300 || (WWW.Pending > 0 && i < 3000); i++)
-        {
-            if (WWW.Pending > 0) System.Threading.Thread.Sleep(5);
-            Engine.Step();
-            if (i > 2 && !Engine.Busy()) return;
-        }
-    }
 
     static void PrintState(GameControl control, Level level)
     {

@@ -387,11 +387,13 @@ namespace UnityEngine
             DG.Tweening.DOTween.Step(DeltaTime);
         }
         public static void Run(int frames) { for (int i = 0; i < frames; i++) Step(); }
-        /// <summary>Runs frames until nothing waits (no coroutine, invoke or tween), at most maxFrames.</summary>
+        /// <summary>Runs frames until nothing waits (no coroutine, invoke, tween or web request), at most maxFrames;
+        /// while a web request is out, frames wait for it in real time (up to ten times as many).</summary>
         public static void RunUntilIdle(int maxFrames = 3000)
         {
-            for (int i = 0; i < maxFrames; i++)
+            for (int i = 0; i < maxFrames || (WWW.Pending > 0 && i < maxFrames * 10); i++)
             {
+                if (WWW.Pending > 0) System.Threading.Thread.Sleep(5);
                 Step();
                 if (i > 2 && !Busy()) return;
             }
