@@ -6,7 +6,8 @@
 //   type <Field> <text>  fills the text field of that name in an open popup
 //   tap <name> [n] taps the n-th (default 1st) shown object of that name (or a copy of it), e.g. ItemPrefab: a promo slider item
 //   photo <file>   the native camera's part: sends OnImageSuccess to CameraShotEventListener
-//   state          prints the game state, wallet, word length and keyboard
+//   link <url>     the phone opening a shared level's link: sends OpenDeepLink to the game
+//   state          prints the game state, wallet, open popups, word length and keyboard
 //   quit           ends
 using System;
 using System.Linq;
@@ -39,6 +40,7 @@ public static class Program
                 CameraShot.CameraShot.mode = 1;
                 camListener.SendMessage("OnImageSuccess", System.IO.Path.GetFullPath(line.Substring(6).Trim()));
             }
+            else if (line.StartsWith("link ")) camera.SendMessage("OpenDeepLink", line.Substring(5).Trim());
             else if (line.Length == 1 && char.IsLetter(line[0]))
             {
                 var key = level.keys.FirstOrDefault(k => k.gameObject.activeInHierarchy && !k.isClicked && k.letter == line.ToUpper());
@@ -86,6 +88,7 @@ public static class Program
     {
         var model = GameModel.instance;
         Console.WriteLine($"state {control.GameState} | coins {model.Coins} skips {model.Skips} reveals {model.Reveals}");
+        if (control.popupStack.Count > 0) Console.WriteLine("open: " + string.Join(", ", control.popupStack.Select(p => p.name.Replace("(Clone)", ""))));
         var promos = IxreRia.Promo.PromotedModel.instance.SliderItems;
         if (promos.Count > 0) Console.WriteLine($"promo slider: {string.Join(", ", promos.Select((p, i) => (i + 1) + " " + p.ItemID))} ({Shown<Button>().Count(b => b.gameObject.name == "ItemPrefab(Clone)")} shown, tap ItemPrefab <n>)");
         if (level.UsedAnswers != null && (control.GameState == GameStateEnum.Playing || control.GameState == GameStateEnum.Daily))

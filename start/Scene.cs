@@ -18,7 +18,8 @@ public static class Scene
     /// <summary>The controller each popup template carries (the field's own type when none is named).</summary>
     static readonly Dictionary<string, Type> controllers = new Dictionary<string, Type> {
         { "StoreCanvasPrefab", typeof(StoreViewController) }, { "BadRateCanvas", typeof(BadRateController) }, { "ProfileCanvas", typeof(ProfileViewController) },
-        { "NotificationPopup", typeof(NotificationsPopupVC) }, { "FactoryShareCanvas", typeof(SharedLevelViewController) } };
+        { "NotificationPopup", typeof(NotificationsPopupVC) }, { "FactoryShareCanvas", typeof(SharedLevelViewController) },
+        { "OnboardCanvas", typeof(OnBoardingViewController) }, { "FactoryCanvas", typeof(GifCanvasVC) } };
     /// <summary>Set by the game at run time, empty in the scene.</summary>
     static readonly HashSet<string> runtime = new HashSet<string> { "GifLoaderInstance" };
 
@@ -40,6 +41,12 @@ public static class Scene
         }
         // The home screen shows the promo slider.
         Fill(Dress(Child("PromotedSlider", ((GameControl)shared[typeof(GameControl)]).HomeCanvasMain), typeof(PromotedSlider)), 1);
+        // Each of the GIF loader's players reports its events to the loader's handler for its slot.
+        var gifLoader = ((GameControl)shared[typeof(GameControl)]).GifLoaderPrefab;
+        gifLoader.MediaPlayers[0].Events.AddListener(gifLoader.OnVideoEvent1);
+        gifLoader.MediaPlayers[1].Events.AddListener(gifLoader.OnVideoEvent2);
+        gifLoader.MediaPlayers[2].Events.AddListener(gifLoader.OnVideoEvent3);
+        gifLoader.MediaPlayers[3].Events.AddListener(gifLoader.OnVideoEvent4);
         Camera.SetActive(true);
         return Camera;
     }

@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>Each test starts the game as the start does, for a new player in a fresh save folder.</summary>
-public class GameTests : IDisposable
+public partial class GameTests : IDisposable
 {
     readonly string data = Path.Combine(Path.GetTempPath(), "ixreria-test-" + Guid.NewGuid());
     GameControl control;
@@ -30,7 +30,7 @@ public class GameTests : IDisposable
         Engine.RunUntilIdle(300);
     }
 
-    public void Dispose() { Engine.Reset(); Directory.Delete(data, true); }
+    public void Dispose() { Engine.Reset(); Directory.Delete(data, true); Environment.SetEnvironmentVariable("IXRERIA_SERVER", null); Console.SetOut(console); }
 
     void Type(string letters)
     {

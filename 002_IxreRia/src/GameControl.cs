@@ -1430,7 +1430,7 @@ public class GameControl : MonoBehaviour {
 	{
 		if (GameModel.instance.gameInfo.levelType == 7)
 		{
-			SocialModel.instance.LikeLevel (GameModel.instance.gameInfo.idLevel.ToString (), false);
+			SocialModel.instance.LikeLevel (GameModel.instance.gameInfo.DeepLinkID, false);
 		}
 		else
 		{

@@ -466,12 +466,48 @@ public class GameModel : MonoBehaviour {
 			levelType = 7,
 			idLevel = gif.IsDeepLink ? -1 : 0,
 			filePrefix = "gif" + gif.LevelID,
-			Sender = gif.Author,
+			Sender = gif.CreatorID,
 			Language = gif.Language,
 			DeepLinkID = gif.LevelID,
+			help_url = "https://gif.example/" + gif.LevelID + "?help=" + ProfileData.UserID,
 			CoinValue = 10
 		};
 		callback();
+	}
+
+	/*****
+	 * DEEP LINKS
+	 *****/
+	/// <summary>
+	/// Opens a shared GIF level from its link, https://gif.example/{LevelID}, which carries
+	/// ?help={userID} when a player asked for help with it (LoadGif's help_url). The level is
+	/// fetched from the level server while the loader shows; it is counted as played, becomes
+	/// ActiveDeepLink with the helper's ID as its title, and DeepLinkLoadedDelgate reports
+	/// whether it loaded.
+	/// </summary>
+	public void OpenDeepLink(string url) {
+		StartCoroutine(OpenDeepLinkEnum(new Uri(url)));
+	}
+
+	IEnumerator OpenDeepLinkEnum(Uri link) {
+		string levelID = link.AbsolutePath.Trim('/');
+		System.Text.RegularExpressions.Match help = System.Text.RegularExpressions.Regex.Match(link.Query, "[?&]help=([^&]*)");
+		gameControl.LoadingDeepLink(true);
+		WWW www = new WWW("https://gif.levels-server.example/", System.Text.Encoding.UTF8.GetBytes("{\"id\":\"" + levelID + "\",\"apikey\":\"YOUR_API_KEY\"}"), new WWWForm().headers);
+		yield return www;
+		gameControl.LoadingDeepLink(false);
+		GifInfo gif = www.error == null ? GifLoaderModel.Instance.GetGifFromJson(www.text) : null;
+		if (gif != null) {
+			IDictionary json = (IDictionary)MiniJSONV.Json.Deserialize(www.text);
+			SocialModel.instance.PlayLevelWithJSON(json);
+			gif.IsDeepLink = true;
+			gif.Title = help.Success ? Uri.UnescapeDataString(help.Groups[1].Value) : string.Empty;
+			gif.CreatorID = (string)json["user_id"];
+			ActiveDeepLink = gif;
+		}
+		if (DeepLinkLoadedDelgate != null) {
+			DeepLinkLoadedDelgate(gif != null);
+		}
 	}
 
 	/// <summary>Marks the first levelsDone levels of the packs, in order, as won (progress brought over from an older install).</summary>

@@ -67,6 +67,8 @@ public class GifInfo {
 	public string Author;
 	public string Thumbnail;
 	public bool IsDeepLink;
+	/// <summary>The maker's player ID, known for a level opened from its link.</summary>
+	public string CreatorID;
 
 	public GifInfo(string word, List<string> gifURLS, string language, string title, string levelID, string author, string thumbnail, bool isDeepLink) {
 		Word = word;

@@ -225,7 +225,7 @@ public class GifLoaderModel : MonoBehaviour {
 		
 	}
 
-	private GifInfo GetGifFromJson(string txt) {
+	public GifInfo GetGifFromJson(string txt) {
 		try {
 			IDictionary dict = Json.Deserialize (txt) as IDictionary;
 			List<string> gifList = new List<string>();

@@ -344,8 +344,8 @@ namespace UnityEngine
                     if (f.IsInitOnly && f.FieldType.IsGenericType) continue;
                     var v = f.GetValue(src);
                     if (map != null && v != null && map.TryGetValue(v, out var mapped)) v = mapped;
-                    // Listeners added at run time are not copied: the copy gets its own empty event.
-                    else if (map != null && IsEvent(v?.GetType())) v = Activator.CreateInstance(v.GetType());
+                    // The copy gets its own event; as with listeners set in the editor, those aimed at a copied object follow it to the copy, the rest are left behind.
+                    else if (map != null && IsEvent(v?.GetType())) v = CopyEvent(v, map);
                     else if (map != null && v is Array arr && arr.Length > 0 && (arr.GetValue(0) is Object))
                     {
                         var na = Array.CreateInstance(arr.GetType().GetElementType(), arr.Length);
@@ -362,6 +362,16 @@ namespace UnityEngine
                 }
         }
 
+        static object CopyEvent(object e, Dictionary<object, object> map)
+        {
+            var copy = Activator.CreateInstance(e.GetType());
+            var t = e.GetType(); while (t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic) == null) t = t.BaseType;
+            var f = t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
+            var to = (System.Collections.IList)f.GetValue(copy);
+            foreach (Delegate d in (System.Collections.IList)f.GetValue(e))
+                if (d.Target != null && map.TryGetValue(d.Target, out var target)) to.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
+            return copy;
+        }
         static bool IsEvent(Type t) => t != null && (t.Namespace == "UnityEngine.Events" || IsEvent(t.BaseType));
         /// <summary>Runs one frame: Start for new behaviours, Update, coroutines and invokes.</summary>
         public static void Step()

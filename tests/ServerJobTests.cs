@@ -1,0 +1,106 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>The jobs that go through the game-server stand-in, run in this process on a free port.</summary>
+public partial class GameTests
+{
+    static readonly TextWriter console = Console.Out;
+    static readonly string server = StartServer();
+
+    static string StartServer()
+    {
+        var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var main = System.Reflection.Assembly.Load("IxreRiaServer").EntryPoint;
+        new Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true }.Start();
+        string url = "http://127.0.0.1:" + port;
+        using var http = new HttpClient();
+        for (int i = 0; i < 100; i++)
+        {
+            try { http.GetStringAsync(url + "/time.example/Time").Wait(); break; } catch (AggregateException) { Thread.Sleep(50); }
+        }
+        return url;
+    }
+
+    /// <summary>Starts the game again pointed at the server; what it prints is kept.</summary>
+    StringWriter Online()
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("IXRERIA_SERVER", server);
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        Start();
+        return printed;
+    }
+
+    void Click(string name)
+    {
+        control.Clickity(name);
+        Engine.RunUntilIdle(300);
+    }
+
+    T Open<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
+
+    [Fact]
+    public void LinkedGifLevelIsPlayedThenItsHelperIsToldAndItsLikeIsCounted()
+    {
+        var printed = Online();
+        control.gameObject.SendMessage("OpenDeepLink", "https://gif.example/gata0001?help=USER000009");
+        Engine.RunUntilIdle(300);
+        Assert.Equal(7, GameModel.instance.gameInfo.levelType);
+        Type("gata");
+        Assert.Equal(GameStateEnum.Won, control.GameState);
+        Assert.Contains("sent to USER000009", printed.ToString());
+        Click("fun_level");
+        Assert.Contains("likes for gata0001", printed.ToString());
+    }
+
+    [Fact]
+    public void GifPlayFetchesALevelAndItsClips()
+    {
+        Online();
+        Click("BackFromGameplay");
+        Click("gif_play");
+        Assert.Equal(GameStateEnum.Playing, control.GameState);
+        Assert.Equal(7, GameModel.instance.gameInfo.levelType);
+        Assert.True(GifLoaderModel.Instance.NextLevelLoaded.LevelID == "gata0001" || GifLoaderModel.Instance.CurrentLevelLoaded.LevelID == "gata0001");
+    }
+
+    [Fact]
+    public void PromoFeedFillsTheSliderAndItsGiftBoxGrantsAPrize()
+    {
+        Online();
+        Click("BackFromGameplay");
+        var items = IxreRia.Promo.PromotedModel.instance.SliderItems;
+        int gift = items.FindIndex(i => i.ItemID == "welcome_gift");
+        Assert.True(gift >= 0);
+        UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy && b.gameObject.name == "ItemPrefab(Clone)").ElementAt(gift).Press();
+        Engine.RunUntilIdle(300);
+        Assert.True(GameModel.instance.Coins == 150 || GameModel.instance.Skips == 3);
+    }
+
+    [Fact]
+    public void RegistrationAndBadRatingMailAreAnsweredFromWhatWasSent()
+    {
+        var printed = Online();
+        Click("NotificationPopup");
+        Open<NotificationsPopupVC>().ClickityYes();
+        Engine.RunUntilIdle(300);
+        Assert.Contains("registered " + ProfileData.UserID, printed.ToString());
+        Click("BadRating");
+        var form = Open<BadRateController>();
+        form.Name.text = "Maria";
+        form.Email.text = "m@x.gr";
+        form.Suggestion.text = "more levels";
+        Click("BadRateSubmit");
+        Assert.Contains("sent from m@x.gr", printed.ToString());
+    }
+}
