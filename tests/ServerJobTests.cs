@@ -103,4 +103,16 @@ public partial class GameTests
         Click("BadRateSubmit");
         Assert.Contains("sent from m@x.gr", printed.ToString());
     }
+
+    [Fact]
+    public void ProfileListsTheLevelsThePlayerMadeAndTheServerKeepsThem()
+    {
+        var printed = Online();
+        ProfileData.UserName = "maria";
+        SocialModel.instance.NewFactoryLevel("gata0001", "gata");
+        Engine.RunUntilIdle(300);
+        Assert.Contains("saved 1 levels for " + ProfileData.UserID, printed.ToString());
+        Click("profile");
+        Assert.Equal("gata0001", Open<FeatureCollectionView>().Content.GetComponentsInChildren<Text>().Single().text);
+    }
 }

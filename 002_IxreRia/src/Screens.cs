@@ -136,6 +136,10 @@ public class FeatureCollectionView : MonoBehaviour {
 	public RectTransform Content;
 	public Text CellPrefab;
 
+	void OnEnable() {
+		ReloadView();
+	}
+
 	public void ReloadView() {
 		foreach (Transform child in Content) {
 			Destroy(child.gameObject);
