@@ -365,8 +365,8 @@ namespace UnityEngine
         static object CopyEvent(object e, Dictionary<object, object> map)
         {
             var copy = Activator.CreateInstance(e.GetType());
-            var t = e.GetType(); while (t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic) == null) t = t.BaseType;
-            var f = t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
+            FieldInfo f = null;
+            for (var t = e.GetType(); f == null; t = t.BaseType) f = t.GetField("listeners", BindingFlags.Instance | BindingFlags.NonPublic);
             var to = (System.Collections.IList)f.GetValue(copy);
             foreach (Delegate d in (System.Collections.IList)f.GetValue(e))
                 if (d.Target != null && map.TryGetValue(d.Target, out var target)) to.Add(Delegate.CreateDelegate(d.GetType(), target, d.Method));
