@@ -47,10 +47,7 @@ public class AnswerButtons : MonoBehaviour {
 		if (key != null) {
 			key.unclickity();
 		}
-		key = null;
-		text.text = string.Empty;
-		isOpen = true;
-		setWrong(true);
+		reset();
 	}
 
 	public void setWrong(bool isGood) {
