@@ -82,7 +82,8 @@ public static class Program
         return 0;
     }
 
-    static System.Collections.Generic.IEnumerable<T> Shown<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
+    /// <summary>The components of type T on objects shown now.</summary>
+    public static System.Collections.Generic.IEnumerable<T> Shown<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Where(c => c.gameObject.activeInHierarchy);
 
     static void PrintState(GameControl control, Level level)
     {

@@ -47,7 +47,7 @@ public partial class GameTests
         Engine.RunUntilIdle(300);
     }
 
-    T Open<T>() where T : Component => UnityEngine.Object.FindObjectsOfType<T>().Last(c => c.gameObject.activeInHierarchy);
+    T Open<T>() where T : Component => Program.Shown<T>().Last();
 
     [Fact]
     public void LinkedGifLevelIsPlayedThenItsHelperIsToldAndItsLikeIsCounted()
@@ -82,7 +82,7 @@ public partial class GameTests
         var items = IxreRia.Promo.PromotedModel.instance.SliderItems;
         int gift = items.FindIndex(i => i.ItemID == "welcome_gift");
         Assert.True(gift >= 0);
-        UnityEngine.Object.FindObjectsOfType<Button>().Where(b => b.gameObject.activeInHierarchy && b.gameObject.name == "ItemPrefab(Clone)").ElementAt(gift).Press();
+        Program.Shown<Button>().Where(b => b.gameObject.name == "ItemPrefab(Clone)").ElementAt(gift).Press();
         Engine.RunUntilIdle(300);
         Assert.True(GameModel.instance.Coins == 150 || GameModel.instance.Skips == 3);
     }
