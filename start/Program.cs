@@ -79,6 +79,7 @@ public static class Program
             else { Console.WriteLine("unknown command: " + line); continue; }
             Engine.RunUntilIdle(300);
         }
+        Engine.Quit();
         return 0;
     }
 
@@ -90,6 +91,8 @@ public static class Program
         var model = GameModel.instance;
         Console.WriteLine($"state {control.GameState} | coins {model.Coins} skips {model.Skips} reveals {model.Reveals}");
         if (control.popupStack.Count > 0) Console.WriteLine("open: " + string.Join(", ", control.popupStack.Select(p => p.name.Replace("(Clone)", ""))));
+        var cells = Shown<PackageCell>().ToList();
+        if (cells.Count > 0) Console.WriteLine("packs: " + string.Join(", ", cells.Select(c => $"{c.Title[0].text} ({(c.GetComponent<Button>().interactable && c.GetComponent<Button>().enabled ? "on" : "off")}, tap {c.name.Replace("(Clone)", "")} {cells.Where(x => x.name == c.name).ToList().IndexOf(c) + 1})")));
         var promos = IxreRia.Promo.PromotedModel.instance.SliderItems;
         if (promos.Count > 0) Console.WriteLine($"promo slider: {string.Join(", ", promos.Select((p, i) => (i + 1) + " " + p.ItemID))} ({Shown<Button>().Count(b => b.gameObject.name == "ItemPrefab(Clone)")} shown, tap ItemPrefab <n>)");
         if (level.UsedAnswers != null && (control.GameState == GameStateEnum.Playing || control.GameState == GameStateEnum.Daily))

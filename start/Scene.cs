@@ -19,7 +19,8 @@ public static class Scene
     static readonly Dictionary<string, Type> controllers = new Dictionary<string, Type> {
         { "StoreCanvasPrefab", typeof(StoreViewController) }, { "BadRateCanvas", typeof(BadRateController) }, { "ProfileCanvas", typeof(ProfileViewController) },
         { "NotificationPopup", typeof(NotificationsPopupVC) }, { "FactoryShareCanvas", typeof(SharedLevelViewController) },
-        { "OnboardCanvas", typeof(OnBoardingViewController) }, { "FactoryCanvas", typeof(GifCanvasVC) } };
+        { "OnboardCanvas", typeof(OnBoardingViewController) }, { "FactoryCanvas", typeof(GifCanvasVC) }, { "Suggestions", typeof(BadRateController) },
+        { "Problem", typeof(BadRateController) }, { "UsernameCanvas", typeof(UsernameViewController) }, { "GameModeCanvas", typeof(PlayModeVC) } };
     /// <summary>Set by the game at run time, empty in the scene.</summary>
     static readonly HashSet<string> runtime = new HashSet<string> { "GifLoaderInstance" };
 
@@ -31,7 +32,8 @@ public static class Scene
         Camera = new GameObject("Main Camera") { tag = "MainCamera" };
         Camera.SetActive(false);
         foreach (var t in new[] { typeof(Camera), typeof(AudioSource), typeof(GameModel), typeof(GameControl), typeof(Level), typeof(Ads), typeof(SoundObject),
-            typeof(Purchaser), typeof(SocialModel), typeof(IxreRia.Promo.PromotedModel), typeof(PackageManager), typeof(GifLoaderModel), typeof(ToastController), typeof(GameAnalytics) })
+            typeof(Purchaser), typeof(SocialModel), typeof(IxreRia.Promo.PromotedModel), typeof(PackageManager), typeof(GifLoaderModel), typeof(ToastController), typeof(GameAnalytics),
+            typeof(PermissionRequest), typeof(ChristmasFreeby) })
             shared[t] = Camera.AddComponent(t);
         foreach (var c in shared.Values.ToList()) Fill(c, 0);
         // The answer pad's slots are plain objects in the scene, each one an answer button.
@@ -39,10 +41,14 @@ public static class Scene
         {
             Fill(Dress(slot, typeof(AnswerButtons)), 1);
         }
+        var control = (GameControl)shared[typeof(GameControl)];
         // The home screen shows the promo slider.
-        Fill(Dress(Child("PromotedSlider", ((GameControl)shared[typeof(GameControl)]).HomeCanvasMain), typeof(PromotedSlider)), 1);
+        Fill(Dress(Child("PromotedSlider", control.HomeCanvasMain), typeof(PromotedSlider)), 1);
+        // The feedback popups' forms, each of its type.
+        control.Suggestions.GetComponent<BadRateController>().TheType = BadRateController.BadRateType.Suggestion;
+        control.Problem.GetComponent<BadRateController>().TheType = BadRateController.BadRateType.Problem;
         // Each of the GIF loader's players reports its events to the loader's handler for its slot.
-        var gifLoader = ((GameControl)shared[typeof(GameControl)]).GifLoaderPrefab;
+        var gifLoader = control.GifLoaderPrefab;
         gifLoader.MediaPlayers[0].Events.AddListener(gifLoader.OnVideoEvent1);
         gifLoader.MediaPlayers[1].Events.AddListener(gifLoader.OnVideoEvent2);
         gifLoader.MediaPlayers[2].Events.AddListener(gifLoader.OnVideoEvent3);
@@ -65,6 +71,7 @@ public static class Scene
             var ft = f.FieldType;
             if (f.GetValue(owner) != null || runtime.Contains(f.Name)) continue;
             if (Makeable(ft)) f.SetValue(owner, Make(ft, f.Name, owner, depth));
+            else if (ft == typeof(Sprite)) f.SetValue(owner, new Sprite { name = f.Name }); // a blank placeholder for the missing art
             else if (ft.IsArray && Makeable(ft.GetElementType()))
             {
                 int n = counts.TryGetValue(f.Name, out var c) ? c : 4;
@@ -104,13 +111,13 @@ public static class Scene
     static Component Dress(GameObject g, Type t)
     {
         if (typeof(GOHelper).IsAssignableFrom(t)) { g.AddComponent<CanvasGroup>(); g.AddComponent<Canvas>(); }
-        if (typeof(Selectable).IsAssignableFrom(t) || t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || t == typeof(BubbleButton)) { g.AddComponent<Image>(); if (t != typeof(Button)) g.AddComponent<Button>(); }
+        if (typeof(Selectable).IsAssignableFrom(t) || t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || t == typeof(BubbleButton) || t == typeof(PackageCell)) { g.AddComponent<Image>(); if (t != typeof(Button)) g.AddComponent<Button>(); }
         if (t == typeof(KeyboardClick) || t == typeof(AnswerButtons) || typeof(Button).IsAssignableFrom(t)) Child("Text", g.transform).AddComponent<Text>();
         return g.GetComponent(t) ?? g.AddComponent(t);
     }
 
     /// <summary>GameControl instantiates these by name, so they are templates, kept off.</summary>
-    static bool IsPopup(string field) => field.EndsWith("Canvas") && field != "HomeCanvasMain" && field != "TopBarCanvas" && field != "DownloadCanvas" && field != "WinScreenCanvas" && field != "GameCanvas" && field != "LetterCanvas" && field != "StoreCanvas";
+    static bool IsPopup(string field) => field == "Suggestions" || field == "Problem" || field.EndsWith("Canvas") && field != "HomeCanvasMain" && field != "TopBarCanvas" && field != "DownloadCanvas" && field != "WinScreenCanvas" && field != "GameCanvas" && field != "LetterCanvas" && field != "StoreCanvas";
 
     static GameObject Child(string name, Component owner)
     {

@@ -1,6 +1,6 @@
 /*
  * The game's model. Keeps the player's progress (UserInfo: coins, skips, reveals, unlocked packs,
- * the levels done in each pack, language) in PlayerPrefs, reads the package list and each pack's
+ * the levels still to play in each unlocked pack, language) in PlayerPrefs, reads the package list and each pack's
  * levels from Resources (or from a pack downloaded into persistentDataPath), and hands the level
  * to play to GameControl as gameInfo. Hints and packs are bought with coins; a purchase the
  * player cannot afford is refused.
@@ -66,6 +66,10 @@ public class GameModel : MonoBehaviour {
 		if (daily != null) {
 			DailyLevel = JsonUtility.FromJson<GameInfo>(daily.text);
 			DailyLevel.images = LoadImages(DailyLevel.filePrefix, 4);
+			// GameControl.ShouldWinDaily keeps the won daily's idDay: that daily is not offered again.
+			if (PlayerPrefs.GetString("idDay", string.Empty) == DailyLevel.idDay) {
+				DailyLevel = null;
+			}
 		}
 		GifLoaderModel.Instance.Preload();
 	}
@@ -191,12 +195,17 @@ public class GameModel : MonoBehaviour {
 
 	/// <summary>Levels won in all packs.</summary>
 	public int CompletedLevel {
-		get { return userInfo.Levels.Values.Sum(l => l.Count); }
+		get { return LevelsWon(p => true); }
+	}
+
+	/// <summary>Levels won in the unlocked packs that match: a pack's levels less those still to play.</summary>
+	int LevelsWon(Func<PackageInfo, bool> match) {
+		return packages.packages.Where(p => match(p) && userInfo.Levels.ContainsKey(p.PackageID))
+			.Sum(p => p.numLevels - userInfo.Levels[p.PackageID].Count);
 	}
 
 	int TotalLevels(string language) {
-		return packages.packages.Where(p => p.Language.ToLower() == language && userInfo.Levels.ContainsKey(p.PackageID))
-			.Sum(p => userInfo.Levels[p.PackageID].Count);
+		return LevelsWon(p => p.Language.ToLower() == language);
 	}
 	public int TotalSpanishLevels { get { return TotalLevels("es"); } }
 	public int TotalEnglishLevels { get { return TotalLevels("en"); } }
@@ -272,7 +281,7 @@ public class GameModel : MonoBehaviour {
 		packages = JsonUtility.FromJson<PackagesInfo>(Resources.Load<TextAsset>("Packages").text);
 		foreach (PackageInfo p in packages.packages) {
 			if (p.Price == 0 && p.CanPurchase == 0 && !userInfo.unlockedPackages.Contains(p.PackageID)) {
-				userInfo.unlockedPackages.Add(p.PackageID);
+				Unlock(p.PackageID);
 			}
 		}
 	}
@@ -281,15 +290,21 @@ public class GameModel : MonoBehaviour {
 		return packages.packages.FirstOrDefault(p => p.PackageID == id);
 	}
 
-	List<int> Done(string id) {
-		if (!userInfo.Levels.ContainsKey(id)) {
-			userInfo.Levels[id] = new List<int>();
-		}
-		return userInfo.Levels[id];
+	/// <summary>The levels still to play in a pack, as PackageCell reads userInfo.Levels; a pack that is not unlocked has none.</summary>
+	List<int> Left(string id) {
+		List<int> left;
+		return userInfo.Levels.TryGetValue(id, out left) ? left : new List<int>();
+	}
+
+	/// <summary>Unlocks a pack: all its levels are still to play.</summary>
+	void Unlock(string id) {
+		userInfo.unlockedPackages.Add(id);
+		userInfo.Levels[id] = Enumerable.Range(0, FindPackage(id).numLevels).ToList();
+		Save();
 	}
 
 	bool HasLevelsLeft(PackageInfo p) {
-		return userInfo.unlockedPackages.Contains(p.PackageID) && Done(p.PackageID).Count < p.numLevels;
+		return Left(p.PackageID).Count > 0;
 	}
 
 	/// <summary>The pack to play: the chosen one while it has levels left, else the first unlocked pack in the player's language with levels left.</summary>
@@ -314,18 +329,15 @@ public class GameModel : MonoBehaviour {
 		get {
 			PackageInfo p = FindPackage(Package);
 			if (p == null) { return 0; }
-			List<int> done = Done(p.PackageID);
-			for (int i = 0; i < p.numLevels; i++) {
-				if (!done.Contains(i)) { return i; }
-			}
-			return p.numLevels;
+			List<int> left = Left(p.PackageID);
+			return left.Count > 0 ? left[0] : p.numLevels;
 		}
 	}
 
 	public bool PackageDone {
 		get {
 			PackageInfo p = FindPackage(Package);
-			return p != null && Done(p.PackageID).Count >= p.numLevels;
+			return p != null && Left(p.PackageID).Count == 0;
 		}
 	}
 
@@ -337,8 +349,7 @@ public class GameModel : MonoBehaviour {
 		if (!Spend(price)) {
 			return false;
 		}
-		userInfo.unlockedPackages.Add(id);
-		Save();
+		Unlock(id);
 		return true;
 	}
 
@@ -349,8 +360,7 @@ public class GameModel : MonoBehaviour {
 		PackageInfo next = packages.packages.Skip(packages.packages.IndexOf(current) + 1).FirstOrDefault(p => p.Language == current.Language);
 		if (next == null) { return string.Empty; }
 		if (!userInfo.unlockedPackages.Contains(next.PackageID)) {
-			userInfo.unlockedPackages.Add(next.PackageID);
-			Save();
+			Unlock(next.PackageID);
 		}
 		return next.PackageID;
 	}
@@ -431,7 +441,17 @@ public class GameModel : MonoBehaviour {
 		}
 	}
 
+	/// <summary>
+	/// Takes the next level and calls back. With no level left the game goes home to the
+	/// completed_levels popup, and for a pack not on this device yet to the Download popup, instead.
+	/// </summary>
 	public void loadLevel(Action callback) {
+		PackageInfo p = PlayingPackage();
+		if (p == null || ReadPack(p) == null) {
+			gameControl.ForceHome();
+			gameControl.Clickity(p == null ? "completed_levels" : "Download");
+			return;
+		}
 		PreloadLevel(true, false);
 		callback();
 	}
@@ -441,21 +461,24 @@ public class GameModel : MonoBehaviour {
 		Debug.Log("Level " + (gameInfo.idLevel + 1) + " (" + Package + "): " + gameInfo.Title + ", " + gameInfo.Word.Replace(" ", "").Length + " letters");
 	}
 
-	/// <summary>Records the won level in its pack.</summary>
+	/// <summary>The level won last; WonLevel pays it after GameControl may have preloaded the next one.</summary>
+	GameInfo wonLevel;
+
+	/// <summary>Keeps the won level: a pack level is taken out of its pack's levels to play, a won daily is no longer offered.</summary>
 	public void PreWonLevel() {
-		if (gameInfo.levelType == 0 && FindPackage(Package) != null) {
-			List<int> done = Done(Package);
-			if (!done.Contains(gameInfo.idLevel)) {
-				done.Add(gameInfo.idLevel);
-			}
+		wonLevel = gameInfo;
+		if (gameInfo == DailyLevel) {
+			DailyLevel = null;
+		} else if (gameInfo.levelType == 0 && FindPackage(Package) != null) {
+			Left(Package).Remove(gameInfo.idLevel);
 			Save();
 		}
 	}
 
 	/// <summary>Pays the won level's coins.</summary>
 	public void WonLevel() {
-		Coins += gameInfo.CoinValue * CoinMultiplier;
-		Debug.Log("Level won: +" + gameInfo.CoinValue * CoinMultiplier + " coins, now " + Coins);
+		Coins += wonLevel.CoinValue * CoinMultiplier;
+		Debug.Log("Level won: +" + wonLevel.CoinValue * CoinMultiplier + " coins, now " + Coins);
 	}
 
 	/// <summary>Takes a GIF level as gameInfo.</summary>
@@ -470,6 +493,7 @@ public class GameModel : MonoBehaviour {
 			Language = gif.Language,
 			DeepLinkID = gif.LevelID,
 			help_url = "https://gif.example/" + gif.LevelID + "?help=" + ProfileData.UserID,
+			shared_url = "https://gif.example/" + gif.LevelID,
 			CoinValue = 10
 		};
 		callback();
@@ -505,6 +529,7 @@ public class GameModel : MonoBehaviour {
 			gif.CreatorID = (string)json["user_id"];
 			ActiveDeepLink = gif;
 		}
+		Debug.Log("Link to " + levelID + (gif != null ? " loaded" : " did not load: " + www.error));
 		if (DeepLinkLoadedDelgate != null) {
 			DeepLinkLoadedDelgate(gif != null);
 		}
@@ -513,9 +538,9 @@ public class GameModel : MonoBehaviour {
 	/// <summary>Marks the first levelsDone levels of the packs, in order, as won (progress brought over from an older install).</summary>
 	public void CheckLeveliOS(int levelsDone, List<string> levelList) {
 		foreach (PackageInfo p in packages.packages) {
-			List<int> done = Done(p.PackageID);
+			List<int> left = Left(p.PackageID);
 			for (int i = 0; i < p.numLevels && levelsDone > 0; i++, levelsDone--) {
-				if (!done.Contains(i)) { done.Add(i); }
+				left.Remove(i);
 			}
 		}
 		Save();
