@@ -32,6 +32,9 @@ public class GameAnalytics : MonoBehaviour
         gameControl = Camera.main.GetComponent<GameControl>();
         gameControl.GameStateChangedDelgate += CurrentGameState;
         gameControl.ClickityActionDelgate += new GameControl.ClickityAction(Clickity);
+        gameControl.ShareAppDelegate += network => SendAnalytics("Share App " + network);
+        gameControl.AskForHelpDelegate += network => SendAnalytics("Ask For Help " + network);
+        gameControl.RateDelegate += stars => SendAnalytics("Rate " + stars);
     }
 
     void OnApplicationQuit()

@@ -416,15 +416,35 @@ namespace UnityEngine
     {
         public static void CaptureScreenshot(string file) => File.WriteAllBytes(Path.Combine(Application.persistentDataPath, file), Texture2D.BlankPng(Screen.width / 10, Screen.height / 10));
     }
-    /// <summary>No Java VM here: Android calls do nothing and give defaults (the game only makes them on Android).</summary>
+    /// <summary>No Java VM or phone here: an object keeps what is put on it (an intent's action, type, package and
+    /// extras), a class's static string is its name, and starting an activity prints the intent it is given.</summary>
     public class AndroidJavaObject : IDisposable
     {
+        string action, type, package;
+        readonly Dictionary<string, object> extras = new Dictionary<string, object>();
         public AndroidJavaObject(string cls, params object[] args) { }
-        public T Call<T>(string m, params object[] args) => default;
-        public void Call(string m, params object[] args) { }
+        /// <summary>An intent's setters and putExtra answer the intent; resolveActivity finds an app for it.</summary>
+        public T Call<T>(string m, params object[] args)
+        {
+            if (m == "setAction") action = (string)args[0];
+            else if (m == "setType") type = (string)args[0];
+            else if (m == "setPackage") package = (string)args[0];
+            else if (m == "putExtra") extras[(string)args[0]] = args[1];
+            else if (m == "getPackageManager") return (T)(object)new AndroidJavaObject("android.content.pm.PackageManager");
+            return this is T self ? self : default;
+        }
+        public void Call(string m, params object[] args) { if (m == "startActivity") Debug.Log("Android startActivity: " + args[0]); }
         public T Get<T>(string f) => default;
-        public T GetStatic<T>(string f) => default;
-        public T CallStatic<T>(string m, params object[] args) => default;
+        public T GetStatic<T>(string f) => typeof(T) == typeof(string) ? (T)(object)f : (T)(object)new AndroidJavaObject(f);
+        /// <summary>createChooser answers a chooser holding the intent and its title.</summary>
+        public T CallStatic<T>(string m, params object[] args)
+        {
+            var chooser = new AndroidJavaObject(m) { action = "CHOOSER" };
+            chooser.extras["INTENT"] = args[0]; chooser.extras["TITLE"] = args[1];
+            return (T)(object)chooser;
+        }
+        public override string ToString() => "action " + action + (type == null ? "" : ", type " + type) + (package == null ? "" : ", package " + package) +
+            string.Concat(extras.Select(e => ", " + e.Key + " " + (e.Value is AndroidJavaObject o ? "[" + o + "]" : e.Value)));
         public void Dispose() { }
     }
     public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string cls) : base(cls) { } }

@@ -75,9 +75,10 @@ namespace UnityEngine
             Engine.Added(c);
             return c;
         }
-        public T GetComponent<T>() => components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type t) => components.FirstOrDefault(c => !c.destroyed && t.IsInstanceOfType(c));
-        public T[] GetComponents<T>() => components.Where(c => !c.destroyed).OfType<T>().ToArray();
+        // A component destroyed alone leaves the list; those of a destroyed object stay on it, equal to null but readable, as in the engine.
+        public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c));
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
@@ -417,6 +418,8 @@ namespace UnityEngine
             roots.Remove(g);
             g.active = activeSelf;
         }
+        /// <summary>The application ends: OnApplicationQuit runs on every behaviour, as in the engine.</summary>
+        public static void Quit() { foreach (var m in AllComponents(false).OfType<MonoBehaviour>().ToList()) Call(m, "OnApplicationQuit"); }
         /// <summary>Forgets the whole scene (for tests).</summary>
         public static void Reset() { foreach (var r in roots.ToArray()) if (!r.destroyed && r.transform.parent == null) Destroy(r); roots.Clear(); DG.Tweening.DOTween.KillAll(); }
     }
