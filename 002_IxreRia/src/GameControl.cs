@@ -2803,6 +2803,8 @@ public class GameControl : MonoBehaviour {
 				return CreditsCanvas;
 			case "RestorePurchasesSuccess":
 				return RestorePurchases;
+			case "RestorePurchasesFailed":
+				return RestorePurchasesFailed;
 			case "Suggestions":
 				return Suggestions;
 			case "Problem":

@@ -101,7 +101,7 @@ public class Purchaser : MonoBehaviour, IStoreListener {
 		}
 		extensions.GetExtension<IAppleExtensions>().RestoreTransactions(result => {
 			Debug.Log("RestorePurchases continuing: " + result);
-			GameModel.instance.gameControl.Clickity(result ? "RestorePurchases" : "RestorePurchasesFailed");
+			GameModel.instance.gameControl.Clickity(result ? "RestorePurchasesSuccess" : "RestorePurchasesFailed");
 		});
 	}
 

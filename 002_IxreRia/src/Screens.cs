@@ -131,6 +131,25 @@ public class SharedLevelViewController : GOHelper {
 	}
 }
 
+/// <summary>
+/// The "username" popup: OK hands the typed name to SocialModel.ValidUsername. A name the server
+/// takes opens the profile with it; an empty or taken name, or no connection, keeps the popup
+/// open and a toast says so.
+/// </summary>
+public class UsernameViewController : GOHelper {
+	public InputField Username;
+
+	public void ClickityOK() {
+		SocialModel.instance.ValidUsername(Username.text, result => {
+			if (result == Booly.True) {
+				GameModel.instance.gameControl.Clickity("profile");
+			} else {
+				ToastController.instance.Pop(result == Booly.False ? "username_taken" : "no_internet");
+			}
+		});
+	}
+}
+
 /// <summary>Lists the player's shared levels in the profile.</summary>
 public class FeatureCollectionView : MonoBehaviour {
 	public RectTransform Content;

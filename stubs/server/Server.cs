@@ -114,15 +114,15 @@ static class Server
                 return File.ReadAllBytes(box);
             }
             case "time.example/Time":
-                return Text(DateTime.UtcNow.ToString("o"));
+                return Text(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString());
             case "app.example/emailv2":
                 mails.Add(body);
                 return Text("mail " + mails.Count + " sent from " + Uri.UnescapeDataString(Field(d, "sender")));
             case "gif.levels-server.example/":
             {
-                // A level's counts (and, for a known level, the level itself).
-                string id = Field(d, "id");
-                return Text(JsonSerializer.Serialize(gifLevels.TryGetValue(id, out var gif) ? gif : new Dictionary<string, object> { ["Level_ID"] = id }));
+                // A known level with its counts; an unknown one is not found.
+                if (!gifLevels.TryGetValue(Field(d, "id"), out var gif)) { status = 404; return Text("not found"); }
+                return Text(JsonSerializer.Serialize(gif));
             }
             case "gifs.example/randomGif/":
             {
