@@ -8,7 +8,7 @@
 //   photo <file>   the native camera's part: sends OnImageSuccess to CameraShotEventListener
 //   link <url>     the phone opening a shared level's link: sends OpenDeepLink to the game
 //   state          prints the game state, wallet, open popups, word length and keyboard
-//   quit           ends
+//   quit           ends (as the end of the input does), running OnApplicationQuit
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;

@@ -1,7 +1,7 @@
 // Does the engine's scene part: builds the game's objects in code with the game's own components,
 // filling each public (or [SerializeField]) reference the way the editor would: a component field
 // gets a child object carrying that component, an array or list gets a few of them, and a field whose
-// type already sits on the main camera points at that one. Art is left blank.
+// type already sits on the main camera points at that one. Art is left blank: a sprite field gets a blank placeholder.
 using System;
 using System.Collections;
 using System.Collections.Generic;

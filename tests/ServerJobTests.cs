@@ -13,12 +13,18 @@ public partial class GameTests
     static readonly TextWriter console = Console.Out;
     static readonly string server = StartServer();
 
-    static string StartServer()
+    static int FreePort()
     {
         var probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
         probe.Start();
         int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
         probe.Stop();
+        return port;
+    }
+
+    static string StartServer()
+    {
+        int port = FreePort();
         var main = System.Reflection.Assembly.Load("IxreRiaServer").EntryPoint;
         new Thread(() => main.Invoke(null, new object[] { new[] { port.ToString() } })) { IsBackground = true }.Start();
         string url = "http://127.0.0.1:" + port;
