@@ -100,7 +100,8 @@ public static class Scene
         var c = controllers.TryGetValue(name, out var ct) && t.IsAssignableFrom(ct) ? Dress(g, ct) : Dress(g, t);
         if (ct != null && c.GetType() != ct) Fill(Dress(g, ct), depth + 1);
         bool prefab = name.EndsWith("Prefab");
-        if (prefab || (owner is GameControl && typeof(GOHelper).IsAssignableFrom(t) && IsPopup(name))) g.SetActive(false);
+        // GameControl switches the tutorial on only when it is needed, so the scene holds it off.
+        if (prefab || t == typeof(Tutorial) || (owner is GameControl && typeof(GOHelper).IsAssignableFrom(t) && IsPopup(name))) g.SetActive(false);
         Fill(c, depth + 1);
         // A prefab is an asset, not in the scene; the GIF loader's is saved inactive, so it starts once LoadGif has set it up.
         if (prefab) Engine.ToAsset(g, name != "GifLoaderPrefab");

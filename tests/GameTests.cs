@@ -45,6 +45,7 @@ public partial class GameTests : IDisposable
     public void FirstPackIsPlayedInOrderAndWinningPaysCoinsThatAreKept()
     {
         Assert.Equal(GameStateEnum.Playing, control.GameState);
+        Assert.True(control.GameCanvas.tutorial.gameObject.activeSelf);
         Assert.Equal("nero", GameModel.instance.gameInfo.Word);
         Type("nero");
         Assert.Equal(GameStateEnum.Won, control.GameState);
@@ -58,6 +59,7 @@ public partial class GameTests : IDisposable
         Start();
         Assert.Equal(110, GameModel.instance.Coins);
         Assert.Equal(GameStateEnum.HomeScreen, control.GameState);
+        Assert.False(control.GameCanvas.tutorial.gameObject.activeSelf);
         Assert.Equal("ilios", GameModel.instance.gameInfo.Word);
     }
 
