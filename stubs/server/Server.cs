@@ -19,7 +19,7 @@ static class Server
     static readonly Dictionary<string, string> shared = new Dictionary<string, string>();       // userID -> its '~'-joined created levels
     static readonly Dictionary<string, int> likes = new Dictionary<string, int>();
     static readonly Dictionary<string, Dictionary<string, object>> gifLevels = new Dictionary<string, Dictionary<string, object>>(); // Level_ID -> level
-    static readonly List<string> pushes = new List<string>(), mails = new List<string>(), giftBoxesServed = new List<string>();
+    static readonly List<string> pushes = new List<string>(), mails = new List<string>();
     static readonly string data = Path.Combine(AppContext.BaseDirectory, "data");
 
     static void Main(string[] args)
@@ -110,7 +110,6 @@ static class Server
             {
                 string id = Field(d, "GiftBoxID"), box = Path.Combine(data, "giftboxes", Path.GetFileName(id) + ".json");
                 if (id == "" || !File.Exists(box)) { status = 404; return Text("fail"); }
-                giftBoxesServed.Add(id);
                 return File.ReadAllBytes(box);
             }
             case "time.example/Time":
