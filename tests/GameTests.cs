@@ -30,6 +30,14 @@ public partial class GameTests : IDisposable
         Engine.RunUntilIdle(300);
     }
 
+    /// <summary>Ends the game and starts it again on the same save, as a returning player.</summary>
+    void Restart()
+    {
+        Engine.Reset();
+        PlayerPrefs.Reload();
+        Start();
+    }
+
     public void Dispose() { Engine.Reset(); Directory.Delete(data, true); Environment.SetEnvironmentVariable("IXRERIA_SERVER", null); Console.SetOut(console); }
 
     void Type(string letters)
@@ -54,9 +62,7 @@ public partial class GameTests : IDisposable
         Engine.RunUntilIdle(300);
         Assert.Equal("ilios", GameModel.instance.gameInfo.Word);
 
-        Engine.Reset();
-        PlayerPrefs.Reload();
-        Start();
+        Restart();
         Assert.Equal(110, GameModel.instance.Coins);
         Assert.Equal(GameStateEnum.HomeScreen, control.GameState);
         Assert.False(control.GameCanvas.tutorial.gameObject.activeSelf);

@@ -33,9 +33,7 @@ public partial class GameTests
         Click("Next");
         Assert.Equal("nero", GameModel.instance.gameInfo.Word);
 
-        Engine.Reset();
-        PlayerPrefs.Reload();
-        Start();
+        Restart();
         Assert.Null(GameModel.instance.DailyLevel);
     }
 

@@ -71,9 +71,7 @@ public partial class GameTests
         Engine.RunUntilIdle(300);
         Assert.Equal("maria", Open<ProfileViewController>().Username.text);
 
-        Engine.Reset();
-        PlayerPrefs.Reload();
-        Start();
+        Restart();
         Assert.Equal("maria", ProfileData.UserName);
     }
 
@@ -118,9 +116,7 @@ public partial class GameTests
         Environment.SetEnvironmentVariable("IXRERIA_SERVER", url);
         Start();
         Assert.Equal(6, GameModel.instance.Skips);
-        Engine.Reset();
-        PlayerPrefs.Reload();
-        Start();
+        Restart();
         Assert.Equal(6, GameModel.instance.Skips);
         clock.Stop();
     }
