@@ -151,10 +151,15 @@ public class BadRateController : MonoBehaviour {
 				// POST
 				UTF8Encoding encoding = new UTF8Encoding();
 				// Passing a body makes WWW send a POST; the coroutine waits until it finishes,
-				// logs the reply and then closes every popup.
-				WWW www = new WWW(api, encoding.GetBytes(varBody), headers);
+				// logs the reply and then closes every popup. A failed send keeps the popup open
+				// with what was typed, so it can be sent again.
+				using WWW www = new WWW(api, encoding.GetBytes(varBody), headers);
 				yield return www;
 				Debug.Log(www.text);
+				if (www.error != null) {
+						ToastController.instance.Pop("no_internet");
+						yield break;
+				}
 				gameControl.closeAllPopups();
 		}
 }

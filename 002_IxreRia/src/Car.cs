@@ -61,8 +61,8 @@ public class Car : MonoBehaviour
         didBrake = false;
         didSwerve = false;
 
-        // A ray that misses leaves its entry at default with distance 0, which the best-ray choice
-        // below relies on.
+        // A ray that misses leaves its entry at default, with no collider and distance 0, which the
+        // best-ray choice below reads as a clear ray.
         RaycastHit[] hits = new RaycastHit[3];
 
         Debug.DrawRay(transform.position, transform.TransformDirection(Vector3.forward + Vector3.right * 0.25f) * 10, Color.green);
@@ -76,16 +76,15 @@ public class Car : MonoBehaviour
         Physics.Raycast(transform.position, transform.TransformDirection(Vector3.forward - Vector3.right * 0.25f), out hitR, 10);
 
 
-        // Ray origins sit at world x minus, at and plus the collider's half-width for i = 0, 1, 2.
-        // Each miss nudges speed by 0.5 toward DefaultVelocity, so there can be up to three nudges
-        // a frame.
+        // Ray origins sit on the car's left edge, centre and right edge for i = 0, 1, 2, along its
+        // own right axis. Each miss nudges speed by 0.5 toward DefaultVelocity, so there can be up
+        // to three nudges a frame.
         for (int i = 0; i < 3; i++)
         {
             //magnitude of the forward ray
             Vector3 forward = transform.TransformDirection(Vector3.forward) * 10;
             //start position of the raycast
-            Vector3 raycastStart = new Vector3(transform.position.x - col.bounds.extents.x + (col.bounds.extents.x * i),
-                transform.position.y, transform.position.z);
+            Vector3 raycastStart = transform.TransformPoint(Vector3.right * col.size.x * (i - 1) / 2);
 
             //draw raycasts for left and right rays
             if (i == 0)
@@ -112,9 +111,12 @@ public class Car : MonoBehaviour
 
             for (int i = 1; i < 3; ++i)
             {
-                // A ray wins if its hit is farther than 0.02 or farther than its left neighbour's.
-                // For example, distances 3, 0, 0 give best 0, and 0, 5, 0 give best 1.
-                if (hits[i].distance > .02 || hits[i - 1].distance < hits[i].distance)
+                // The ray with the most room wins; a ray that hits nothing (distance 0) sees its
+                // full 10 units, and on a tie the right ray wins. For example, distances 3, 0, 0
+                // give best 2, and 0, 5, 2 give best 0.
+                float room = hits[i].collider == null ? 10 : hits[i].distance;
+                float bestRoom = hits[best].collider == null ? 10 : hits[best].distance;
+                if (room > bestRoom || (room == bestRoom && i == 2))
                     best = i;
             }
 

@@ -786,8 +786,9 @@ public class GameControl : MonoBehaviour {
 
 	/// <summary>
 	/// Remembers the level link, with ?notify=1 appended, and its thumbnail for the Factory* share
-	/// buttons. When url is non-null it then opens the factory_share popup and hands it the preview
-	/// images and, if one is given, the completed thumbnail.
+	/// buttons, and adds a new url to the saved FactoryCreatedLevels list. When url is non-null it
+	/// then opens the factory_share popup and hands it the preview images and, if one is given,
+	/// the completed thumbnail.
 	/// </summary>
 	public void ShareFactoryLevel(string url, string thumbnailurl, List<Image> PreviewImages = null, Texture2D thumbnail = null)
 	{
@@ -796,9 +797,10 @@ public class GameControl : MonoBehaviour {
 		{
 			tmp += ",";
 		}
-		if(tmp.Contains (url))
+		if(url != null && !tmp.Contains (url))
 		{
 			tmp += url;
+			PlayerPrefs.SetString ("FactoryCreatedLevels", tmp);
 		}
 
 		Factory_shared_url = url + "?notify=1";
@@ -1422,19 +1424,19 @@ public class GameControl : MonoBehaviour {
 
 
 	/// <summary>
-	/// Sends a like for the current level to SocialModel, using LikeLevel with only the ID when
-	/// levelType is 7 and LikeLevelClassic with the ID and language otherwise, then presses Next to
-	/// leave the win screen.
+	/// Sends a like, or with dislike a dislike, for the current level to SocialModel, using
+	/// LikeLevel with only the ID when levelType is 7 and LikeLevelClassic with the ID and language
+	/// otherwise, then presses Next to leave the win screen.
 	/// </summary>
 	public void rateCurrentLevel(bool dislike = false)
 	{
 		if (GameModel.instance.gameInfo.levelType == 7)
 		{
-			SocialModel.instance.LikeLevel (GameModel.instance.gameInfo.DeepLinkID, false);
+			SocialModel.instance.LikeLevel (GameModel.instance.gameInfo.DeepLinkID, dislike);
 		}
 		else
 		{
-			SocialModel.instance.LikeLevelClassic (GameModel.instance.gameInfo.idLevel.ToString (), GameModel.instance.gameInfo.Language.ToString(), false);
+			SocialModel.instance.LikeLevelClassic (GameModel.instance.gameInfo.idLevel.ToString (), GameModel.instance.gameInfo.Language.ToString(), dislike);
 		}
 
 		Clickity ("Next");
@@ -2023,6 +2025,7 @@ public class GameControl : MonoBehaviour {
         else
 
         {
+            GameState = GameStateEnum.Transitioning;
             GameModel.instance.loadLevel (() => {
                     GameCanvas.Wrapper.canvasGroup.alpha = 1;
 
@@ -2286,8 +2289,7 @@ public class GameControl : MonoBehaviour {
 	}
 	/// <summary>
 	/// Home waits one width to the right and slides back while settings leaves to the left. The
-	/// settings object is destroyed only in this OnComplete, after the slide, so settings must be
-	/// left through this state for the instance to be destroyed.
+	/// settings object is destroyed in this OnComplete, after the slide, or by ForceHome.
 	/// </summary>
 	void ShouldGoHomeFromSettings()
 	{
@@ -2344,13 +2346,19 @@ public class GameControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Snaps to the home screen with no animation: popups close, main canvas items are re-enabled,
-	/// input is turned on and disableAllBut leaves only HomeCanvasMain active. DailyLoaded, GoToGif
-	/// and the deep-link handlers call it before opening something new from a known state.
+	/// Snaps to the home screen with no animation: popups close, an open settings screen is
+	/// destroyed, main canvas items are re-enabled, input is turned on and disableAllBut leaves
+	/// only HomeCanvasMain active. DailyLoaded, GoToGif and the deep-link handlers call it before
+	/// opening something new from a known state.
 	/// </summary>
 	public void ForceHome()
 	{
 		closeAllPopups ();
+		// A settings screen left open is taken down, as the slide home from settings does.
+		if (SettingsCanvas != null)
+		{
+			Destroy (SettingsCanvas.gameObject);
+		}
 		foreach (CanvasGroup c in MainCanvasItems) 
 		{
 			c.gameObject.SetActive (true);
@@ -3229,8 +3237,9 @@ public class GameControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Callback from LoadGif for the gif_play button. A failed load forces the home screen; with no
-	/// loader or no GIF it closes popups and, when the loader reports done, opens completed_gif.
+	/// Callback from LoadGif for the gif_play button. A failed load forces the home screen and
+	/// stops there; with no loader or no GIF it closes popups and, when the loader reports done,
+	/// opens completed_gif.
 	/// Otherwise GameModel loads the GIF, and its callback builds the level and slides the game
 	/// canvas in from where ShouldGoToGifGameplay placed it, ending in Playing.
 	/// </summary>
@@ -3239,6 +3248,7 @@ public class GameControl : MonoBehaviour {
 		if (!didSucceed)
 		{
 			ForceHome ();
+			return;
 		}
 		if(GifLoaderInstance == null || GifLoaderInstance.Gif == null)
 		{

@@ -1,8 +1,8 @@
 /*
  * Plays the four clips of a level in four AVPro MediaPlayers, either from the current level's
  * files in the persistent data folder or from the URLs of a deep-link level. Each player's event
- * handler forwards to OnVideoEvent with its slot index. That method crops the display horizontally
- * on the first frame and counts loaded clips. Enabling the component runs Init, which reports
+ * handler forwards to OnVideoEvent with its slot index. That method crops the display to a centred
+ * square on the first frame and counts loaded clips. Enabling the component runs Init, which reports
  * success or failure through InitCallback. A deep link is reopened after 3 seconds and given up
  * after another 10, while a level not yet on the device triggers a refetch, a loader popup and a
  * 3-second wait.
@@ -22,7 +22,7 @@ public class GifLoader : MonoBehaviour
     public List<DisplayUGUI> Displays;
     /// <summary>
     /// Holds one flag per slot, set when that player's first frame is ready. The list is fixed at
-    /// four entries to match the players and displays, and it is not cleared in this class.
+    /// four entries to match the players and displays, and each deep link starts it cleared.
     /// </summary>
     List<bool> playing = new List<bool>(){false, false, false, false};
 
@@ -71,7 +71,7 @@ public class GifLoader : MonoBehaviour
                     // For a landscape video the ratio is height over width, so the uv rect keeps a
                     // centred band as wide as the video is tall. For example, 640x360 gives
                     // 0.5625, with x starting at 0.21875. For a portrait video the ratio is width
-                    // over height and is still applied on the horizontal axis.
+                    // over height and keeps a centred band on the vertical axis.
                     ratio = (float)mp.Info.GetVideoHeight() / (float)mp.Info.GetVideoWidth();
                 }
                 else
@@ -79,10 +79,11 @@ public class GifLoader : MonoBehaviour
                     ratio = (float)mp.Info.GetVideoWidth() / (float)mp.Info.GetVideoHeight();
                 }
 
-                Displays[index].uvRect = new Rect((1 - ratio) / 2, 0, ratio, 1);
+                Displays[index].uvRect = mp.Info.GetVideoWidth() >= mp.Info.GetVideoHeight()
+                    ? new Rect((1 - ratio) / 2, 0, ratio, 1) : new Rect(0, (1 - ratio) / 2, 1, ratio);
 
-                // Counts first-frame events from all four players. The count is not reset in this
-                // class, so the test below matches only the fourth such event.
+                // Counts first-frame events from all four players. Each deep link starts the count
+                // at 0, so the test below matches the fourth such event of that link.
                 numLoaded++;
 
                 if(numLoaded == 4)
@@ -161,6 +162,8 @@ public class GifLoader : MonoBehaviour
             // A pending deep link takes priority over the saved level, and its URLs are streamed
             // directly.
             Gif = GameModel.instance.ActiveDeepLink;
+            numLoaded = 0;
+            playing = new List<bool>(){false, false, false, false};
             StartCoroutine(tryAgain(Gif));
         }
         else
@@ -203,6 +206,7 @@ public class GifLoader : MonoBehaviour
             // caught whenever it comes. If the notification fires, LoadFromModel stops the
             // 3-second wait started below.
             GameModel.instance.gameControl.openPopup("Loader");
+            GifLoaderModel.Instance.PlayableLoadedDelegate -= LoadFromModelFromDelegate;
             GifLoaderModel.Instance.PlayableLoadedDelegate += LoadFromModelFromDelegate;
             GifLoaderModel.Instance.RequestRefetch();
             WaitForGif = StartCoroutine(WaitForGifEnum());
@@ -220,11 +224,15 @@ public class GifLoader : MonoBehaviour
     void OnDisable()
     {
         // Stopping the wait here keeps its failure callback and toast from running while the
-        // object is disabled.
+        // object is disabled, and the model's news no longer reaches it; enabling runs Init again.
         if (WaitForGif != null)
         {
             StopCoroutine(WaitForGif);
             WaitForGif = null;
+        }
+        if (GifLoaderModel.Instance != null)
+        {
+            GifLoaderModel.Instance.PlayableLoadedDelegate -= LoadFromModelFromDelegate;
         }
     }
 
@@ -233,8 +241,8 @@ public class GifLoader : MonoBehaviour
     IEnumerator WaitForGifEnum()
     {
         // Gives the refetch three seconds. If the level has arrived by then, it is loaded;
-        // otherwise failure is reported and the no_internet toast is shown, and the handler added
-        // by LoadFromModel stays registered.
+        // otherwise the handler added by LoadFromModel is removed, failure is reported and the
+        // no_internet toast is shown.
         yield return new WaitForSeconds(3);
 
 
@@ -244,6 +252,7 @@ public class GifLoader : MonoBehaviour
         }
         else
         {
+            GifLoaderModel.Instance.PlayableLoadedDelegate -= LoadFromModelFromDelegate;
             if (InitCallback != null)
             {
                 InitCallback(false, false);
@@ -271,8 +280,8 @@ public class GifLoader : MonoBehaviour
             }
         }
 
-        // After 10 more seconds, each clip still not playing clears the deep link and invokes the
-        // failure callback, so the callback can run more than once.
+        // After 10 more seconds, the first clip still not playing clears the deep link and invokes
+        // the failure callback, once for the link.
         yield return new WaitForSeconds(10);
 
         for (int i = 0; i < res.GifURLS.Count; i++)
@@ -284,6 +293,7 @@ public class GifLoader : MonoBehaviour
                 {
                     InitCallback(false, false);
                 }
+                break;
             }
         }
     }

@@ -132,6 +132,7 @@ public class GifLoaderModel : MonoBehaviour {
 	public void FetchGifCallback(LoadedGifLevel level, string url, byte[] bytes) {
 		if (bytes == null) {
 			StartCoroutine(DelayAndRefetchGif(level, url, FetchGifCallback));
+			return;
 		}
 
 		string name = level.LevelID;
@@ -156,7 +157,7 @@ public class GifLoaderModel : MonoBehaviour {
 
 		level.FileNames.Add (fileName);
 		if (level.FileNames.Count == 4) {
-			SaveLevel (level);
+			// SaveLevel is among the delegate's handlers.
 			LevelLoadedDelegate (level);
 		}
 	}
@@ -221,7 +222,8 @@ public class GifLoaderModel : MonoBehaviour {
 		WWW www = new WWW(url);
 		yield return www;
 		
-		callback (level, url, www.bytes);
+		// A failed download hands on no bytes, so the clip is fetched again.
+		callback (level, url, www.error == null ? www.bytes : null);
 		
 	}
 

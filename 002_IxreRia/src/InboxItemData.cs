@@ -65,9 +65,9 @@ public class InboxItemData {
     public System.Collections.IEnumerator GetThumbnailEnum(string url)
     {
 
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
         yield return www;
-        if(www.texture != null)
+        if(www.error == null && www.texture != null)
         {
             SetThumbnail(www.texture);
             if (ChangeCallback != null)

@@ -22,8 +22,12 @@ public class InvertText : MonoBehaviour, IPointerDownHandler, IPointerEnterHandl
 	 *****/
 	void Awake() {
 		t = this.GetComponents<Text>();
-		if (t == null) {
+		if (t.Length == 0) {
 			t = this.GetComponentsInChildren<Text>();
+		}
+		// The colour the texts have at rest is the one restored after a press.
+		if (t.Length > 0) {
+			initialColor = t[0].color;
 		}
 		setColor(initialColor);
 	}

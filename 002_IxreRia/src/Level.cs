@@ -78,7 +78,7 @@ public class Level : MonoBehaviour {
 			}
 		}
 		else {
-			for(int j = 0; j < answer.Length; j++){
+			for(int j = 0; j < answerNoSpace.Length; j++){
 				UsedAnswers[j].clickity(false);
 				yield return new WaitForSeconds(0.015f);
 			}
@@ -94,7 +94,7 @@ public class Level : MonoBehaviour {
 	public bool clickKeyboard(KeyboardClick key) {
 		// The first slot in order that accepts the key's letter takes it. Returns false when no
 		// slot takes it.
-		for(int j = 0; j < answer.Length; j++){
+		for(int j = 0; j < answerNoSpace.Length; j++){
 			if (UsedAnswers[j].addLetter (key, false)) {
 				checkStatus();
 				return true;
@@ -315,11 +315,11 @@ public class Level : MonoBehaviour {
 					layout = 5;
 				} else if(GameModel.instance.gameInfo.levelType == 2) {
 					layout = 5;
-				} else if(ImageArr [0].height / ImageArr [0].width + ImageArr [1].height / ImageArr [1].width > ImageArr [2].height / ImageArr [2].width + ImageArr [3].height / ImageArr [2].width) {
+				} else if((float)ImageArr [0].height / ImageArr [0].width + (float)ImageArr [1].height / ImageArr [1].width > (float)ImageArr [2].height / ImageArr [2].width + (float)ImageArr [3].height / ImageArr [3].width) {
 					layout = 1;
-				} else if(ImageArr [0].width / ImageArr [0].height    >     (ImageArr [1].width / ImageArr [1].height) * 2) {
+				} else if((float)ImageArr [0].width / ImageArr [0].height    >     ((float)ImageArr [1].width / ImageArr [1].height) * 2) {
 					layout = 3;
-				} else if(ImageArr [0].width / ImageArr [0].height - 1 > ImageArr [1].width / ImageArr [1].height) {
+				} else if((float)ImageArr [0].width / ImageArr [0].height - 1 > (float)ImageArr [1].width / ImageArr [1].height) {
 					layout = 2;
 				} else {
 					layout = 4;

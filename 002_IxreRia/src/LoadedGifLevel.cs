@@ -19,18 +19,19 @@ public class LoadedGifLevel : ScriptableObject, IEquatable<LoadedGifLevel>
     public string LevelID;
 
     /// <summary>
-    /// Two instances with the same LevelID are equal regardless of their files or load state.
+    /// Two instances with the same LevelID are equal regardless of their files or load state; a
+    /// level with no LevelID equals none.
     /// </summary>
     public bool Equals(LoadedGifLevel obj)
     {
         if (obj == null) return false;
         if (obj.GetType() != GetType()) return false;
-        return LevelID.Equals(obj.LevelID);
+        return LevelID != null && LevelID.Equals(obj.LevelID);
     }
 
     public override int GetHashCode()
     {
-        return LevelID.GetHashCode();
+        return LevelID == null ? 0 : LevelID.GetHashCode();
     }
 
     public GifInfo GifLevel;

@@ -48,6 +48,8 @@ public class LocalizedButton : MonoBehaviour {
 			if(!GameModel.instance.ShowButton(altString==string.Empty?masterString:altString)) {
 				gameObject.SetActive(false);
 				shown = false;
+				// OnDisable has already run, so a subscription made now would never be undone.
+				return;
 			}
 		}
 

@@ -88,7 +88,9 @@ public class MoveUpText : MonoBehaviour {
 	int KeyboardHeight(){
 		using(var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
-			var view = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity").Get<AndroidJavaObject>("mUnityPlayer").Call<AndroidJavaObject>("getView");
+			using(var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+			using(var player = activity.Get<AndroidJavaObject>("mUnityPlayer"))
+			using(var view = player.Call<AndroidJavaObject>("getView"))
 			using(var rect = new AndroidJavaObject("android.graphics.Rect"))
 			{
 				view.Call("getWindowVisibleDisplayFrame", rect);

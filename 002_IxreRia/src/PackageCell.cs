@@ -96,7 +96,7 @@ public class PackageCell : MonoBehaviour {
 		
 		if (selectedSprite != null) {
 			Cloud.sprite = Sprite.Create(selectedSprite, new Rect (0, 0, selectedSprite.width, selectedSprite.height), new Vector2 (.5f, .5f));
-			Cloud.GetComponent<RectTransform> ().localScale = new Vector3 (.65f,.65f,.65f);
+			Cloud.GetComponent<RectTransform> ().localScale = new Vector3 (.5f,.5f,.5f);
 			Cloud.SetNativeSize ();
 		}
 			

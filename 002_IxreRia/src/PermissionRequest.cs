@@ -28,7 +28,9 @@ public class PermissionRequest : MonoBehaviour
 		gc.ClickityActionDelgate += Clickity;
 		// If any permission in the result is marked never-ask-again, the app settings screen
 		// opens, since the system dialog can no longer appear.
-		AndroidBuddy.OnAndroidPermissionCallback += delegate (List<AndroidPermissionRequestResult> requestResult){
+		// The handler is kept in mb, so a scene loaded again replaces it instead of adding another.
+		AndroidBuddy.OnAndroidPermissionCallback -= mb;
+		mb = delegate (List<AndroidPermissionRequestResult> requestResult){
 			bool shouldredirect = false;
 			foreach (AndroidPermissionRequestResult p in requestResult) {
 				Debug.Log (p.ToString ());
@@ -40,6 +42,7 @@ public class PermissionRequest : MonoBehaviour
 				AndroidBuddy.Instance.GotoAppSettings ();
 			}
 		};
+		AndroidBuddy.OnAndroidPermissionCallback += mb;
     }
 		
 	public void OnPermissionRequestWriteExternal ()

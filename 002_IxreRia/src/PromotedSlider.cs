@@ -67,8 +67,8 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
             DOTween.Kill(this);
             canvasGroup.alpha = 0;
 
-            DOTween.To(() => canvasGroup.alpha, (v) => canvasGroup.alpha = v, 1, 1);
-            DOTween.To(() => PlaceHolder.canvasGroup.alpha, (v) => PlaceHolder.canvasGroup.alpha = v, 0, 1);
+            DOTween.To(() => canvasGroup.alpha, (v) => canvasGroup.alpha = v, 1, 1).SetTarget(this);
+            DOTween.To(() => PlaceHolder.canvasGroup.alpha, (v) => PlaceHolder.canvasGroup.alpha = v, 0, 1).SetTarget(this);
 
             sliderLoaded = true;
             PushingToPage = true;
@@ -178,6 +178,8 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
     IEnumerator WaitForPage()
     {
         yield return new WaitForSeconds(5);
+        // This run is over; a run that does not go on leaves no handle, so a later load starts one.
+        WaitForPageCoroutine = null;
         if (PushingToPage)
         {
             if (pageNum == SliderItems.Count - 1)
@@ -221,8 +223,8 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
     /// <summary>
     /// A horizontal velocity above 1100 counts as a swipe and moves one page against the velocity
     /// sign, so dragging left (negative x) goes to the next page. A slower release snaps to the
-    /// nearest page. Example: x = -700 with the widths above gives (700 - 136.36) / 327.27 = 1.72,
-    /// which rounds to page 2. Zeroing the velocity stops ScrollRect inertia from fighting the
+    /// nearest page, which Update places at x = -pageWidth * page. Example: x = -700 with the
+    /// widths above gives 700 / 327.27 = 2.14, which rounds to page 2. Zeroing the velocity stops ScrollRect inertia from fighting the
     /// easing.
     /// </summary>
     public void OnEndDrag(PointerEventData eventData)
@@ -237,7 +239,7 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
         else
         {
             Debug.Log("FeatureRect.velocity " + FeatureRect.velocity);
-            float page = (-Content.anchoredPosition.x - offset) / pageWidth;
+            float page = -Content.anchoredPosition.x / pageWidth;
             pageNum = Clamp(0, SliderItems.Count - 1, Mathf.RoundToInt(page));
         }
 

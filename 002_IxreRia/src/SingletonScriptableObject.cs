@@ -32,9 +32,9 @@ public abstract class SingletonScriptableObject<T> : ScriptableObject where T : 
 
 		foreach (string key in dictionary.Keys) {
 			if (dictionary [key] is string) {
-				json += "\"" + key + "\" : \"" + dictionary [key] + "\"";
+				json += "\"" + key + "\" : \"" + ((string)dictionary [key]).Replace ("\\", "\\\\").Replace ("\"", "\\\"") + "\"";
 			} else if (dictionary [key] is List<string>) {
-				string temp = string.Join ("\",\"", ((List<string>)dictionary [key]).ToArray ());
+				string temp = string.Join ("\",\"", ((List<string>)dictionary [key]).Select (v => v.Replace ("\\", "\\\\").Replace ("\"", "\\\"")).ToArray ());
 				temp = "[\"" + temp + "\"]";
 				json += "\"" + key + "\" : " + temp;
 			}

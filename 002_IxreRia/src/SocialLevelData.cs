@@ -87,6 +87,8 @@ public class SocialLevelData : UnityEngine.ScriptableObject, System.IEquatable<S
 
         Debug.Log(www.text);
         var json = (System.Collections.IDictionary) Json.Deserialize(www.text);
+        // A failed request or an unreadable reply keeps the counts the level has.
+        if (www.error != null || json == null) yield break;
         // Values are unboxed as long before narrowing to int, so any other boxed type throws
         // InvalidCastException. A missing key gives 0, and Featured is true whenever the key
         // exists, whatever its value.
@@ -169,9 +171,9 @@ public class SocialLevelData : UnityEngine.ScriptableObject, System.IEquatable<S
 
     public System.Collections.IEnumerator GetThumbnailEnum(string url)
     {
-        WWW www = new WWW(url);
+        using WWW www = new WWW(url);
         yield return www;
-        if(www.texture != null)
+        if(www.error == null && www.texture != null)
         {
             SetThumbnail(www.texture);
             if (ChangeCallback != null)
@@ -181,7 +183,7 @@ public class SocialLevelData : UnityEngine.ScriptableObject, System.IEquatable<S
         }
     }
 
-    public string ToString()
+    public override string ToString()
     {
         return LevelID;
     }

@@ -325,7 +325,7 @@ public class SocialModel : MonoBehaviour
 
 		string body = "{\"apikey\":\"" + key + "\",";
 		body += "\"userID\":\"" + ProfileData.UserID + "\",";
-        body += "\"userName\":\"" + username + "\"";
+        body += "\"userName\":" + Json.Serialize(username);
         body += "}";
 
         WWW www = new WWW("https://player.example/social/usernameRegister", System.Text.Encoding.ASCII.GetBytes(body));
@@ -733,7 +733,8 @@ public class SocialModel : MonoBehaviour
 					{
 						try
 						{
-							SocialLevelData socialLevelData = JsonUtility.FromJson<SocialLevelData>(ss[i]);
+							SocialLevelData socialLevelData = ScriptableObject.CreateInstance<SocialLevelData>();
+							JsonUtility.FromJsonOverwrite(ss[i], socialLevelData);
 
 							levelsPlayed.Add(socialLevelData);
 						}

@@ -36,18 +36,18 @@ public class SoundObject : MonoBehaviour
     public void clickityDelegate(string str){
         if (str == @"Factory"){
             isFactory = true;
-            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0f, 0.2f).OnComplete(() => {
+            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0f, 0.2f).SetTarget(this).OnComplete(() => {
                 bgmaudio.clip = FactoryBGM;
                 bgmaudio.Play();
-                DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1f, 0.2f);
+                DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1f, 0.2f).SetTarget(this);
             });
         }else if (str == "closePopup" && isFactory)
         {
             isFactory = false;
-            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0f, 0.2f).OnComplete(() => {
+            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0f, 0.2f).SetTarget(this).OnComplete(() => {
                 bgmaudio.clip = MainBGM;
                 bgmaudio.Play();
-                DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1f, 0.2f);
+                DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1f, 0.2f).SetTarget(this);
             });
         }
     }
@@ -79,7 +79,7 @@ public class SoundObject : MonoBehaviour
             bgmaudio.Play();
         }
         if (bgmaudio.volume < 0.99){
-            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1.0f, 1.0f);
+            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 1.0f, 1.0f).SetTarget(this);
         }
     }
 
@@ -95,7 +95,7 @@ public class SoundObject : MonoBehaviour
             bgmaudio.Stop();
 
         }else{
-            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0.0f, 1.0f).OnComplete(() => {
+            DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0.0f, 1.0f).SetTarget(this).OnComplete(() => {
                 bgmaudio.Stop();
             });
         }

@@ -100,8 +100,8 @@ public class StoreViewController : MonoBehaviour
         StopTimer();
     }
 
-    // Use this for initialization
-    void Start()
+    // Runs before the first OnEnable, so the banner is hidden from the first opening on.
+    void Awake()
     {
         ads = Camera.main.GetComponent<Ads>();
 

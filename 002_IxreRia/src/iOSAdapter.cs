@@ -54,7 +54,7 @@ public class iOSAdapter : MonoBehaviour {
 				// start not above the average.
 				for (int i=packageCount.Length-1; i >= 0; i--) {
 					if (packageCount[i] <= iOSLevelsCount) {
-						Debug.Log("iOSLevels Pack " + i + " " + iOSLevelList[i]);
+						Debug.Log("iOSLevels Pack " + i + " " + packageCount[i]);
 						// For example, an average of 250 picks pack 1 (start 181). With 5 reported
 						// levels, the result is 181 + (301 - 181 - 5) = 296.
 						int iOSLevelsLength = packageCount[i] + (packageCount[Math.Min(i+1, packageCount.Length-1)] - packageCount[i] - iOSLevelList.Count);

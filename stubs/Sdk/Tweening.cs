@@ -67,6 +67,7 @@ namespace DG.Tweening
         public static T SetDelay<T>(this T t, float d) where T : Tween { t.delay = d; return t; }
         public static T OnComplete<T>(this T t, Action a) where T : Tween { t.onComplete = a; return t; }
         public static T From<T>(this T t) where T : Tween { t.from = true; return t; }
+        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
     }
 
     public static class ShortcutExtensions

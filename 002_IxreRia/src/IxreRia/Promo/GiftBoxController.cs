@@ -111,6 +111,9 @@ namespace IxreRia.Promo
 							}
 						}
 					}
+					// Each restored box saves as it loads, with the list read so far; saving the
+					// whole list now keeps the boxes still waiting for their fetch.
+					Save();
 				}
 			}
 			return activeGiftBoxesID;
@@ -195,9 +198,10 @@ namespace IxreRia.Promo
 			// it is used.
 			ActiveGiftBoxesID.Add((int)giftBox.InstanceID);
 			ActiveGiftBoxes.Add(giftBox);
-			// The prefetch key is written before fetching, so the box can be fetched again if the
-			// app closes first.
+			// The prefetch key and the ID list are written before fetching, so the box can be
+			// fetched again if the app closes first.
 			giftBox.SavePrefetch(GiftBoxID);
+			Save();
 			giftBox.Init(GiftBoxID);
 		}
 	}

@@ -3,7 +3,7 @@
  * and a banner image downloaded in the background. When the trigger reports its end, the reward is
  * given. If that reward was one-time, the ItemID is added to a ~-separated claimed list kept in
  * PlayerPrefs and reported to PromotedModel. ItemID is left null, and parsing stops, when ItemID,
- * ImageFileNames or TriggerType is missing.
+ * ImageFileNames or TriggerType is missing, or TriggerType names no known trigger.
  */
 using UnityEngine;
 using System.Collections;
@@ -81,7 +81,7 @@ namespace IxreRia.Promo
 		}
 		public IEnumerator ReloadImageEnum( string url )
 		{
-			var www = new WWW( url );
+			using var www = new WWW( url );
 
 			yield return www;
 
@@ -191,6 +191,12 @@ namespace IxreRia.Promo
 				Trigger = Promo.TriggerType.CrossPromote;
 				actionClass = new PromotedCrossPromote();
 				actionClass.CreateTrigger( (IDictionary)TriggerType["CrossPromote"] );
+			}
+			// An unknown trigger leaves the item unparsed, as a missing one does.
+			else
+			{
+				ItemID = null;
+				return;
 			}
 			// Add all the Actions to the PromotedItem so we know how to move forward
 			actionClass.StartDelegate += new StartEventHandler( PromotedStart );

@@ -190,7 +190,7 @@ namespace IxreRia.Promo
                         promoItem.ImageLoadDelegate += ImageLoad;
 
                         if (promoItem.ItemID != null && !PromotedItem.ClaimedList.Contains(promoItem.ItemID))
-                            SliderItems.Add(promoItem);
+                            PopupItems.Add(promoItem);
                         }
                 }
 
@@ -236,6 +236,16 @@ namespace IxreRia.Promo
             promoItem.ImageLoadDelegate += ImageLoad;
             if (promoItem.ItemID != null && !PromotedItem.ClaimedList.Contains(promoItem.ItemID))
                 SliderItems.Insert(0, promoItem);
+        }
+
+        /// <summary>
+        /// Runs when the starter pack becomes active after the list was built: the banner is added
+        /// and the ready state is checked again.
+        /// </summary>
+        void StarterPackActivated()
+        {
+            StarterPackActiveDelegate();
+            ImageLoad();
         }
 
         /// <summary>
@@ -346,14 +356,13 @@ namespace IxreRia.Promo
                 promoItem.ImageLoadDelegate += ImageLoad;
                 if (promoItem.ItemID != null && !PromotedItem.ClaimedList.Contains(promoItem.ItemID))
                     itemsToAdd.Add(promoItem);
-
-                StarterPackActiveDelegate();
             }
             else
             {
-                // When the starter pack becomes active later, the banner is added then, and
-                // ImageLoad runs so the ready state is checked again.
-                Purchaser.instance.StarterPackActiveDelegate += () => { StarterPackActiveDelegate(); ImageLoad(); };
+                // When the starter pack becomes active later, the banner is added then. The
+                // handler is taken off first, so a reload does not add it twice.
+                Purchaser.instance.StarterPackActiveDelegate -= StarterPackActivated;
+                Purchaser.instance.StarterPackActiveDelegate += StarterPackActivated;
             }
 
 
@@ -516,7 +525,7 @@ namespace IxreRia.Promo
             }
 
             
-            var w = new WWW(string.Format("https://assets.example/Promo/FeatureJson/Feature_{0}_{1}.json", GameModel.instance.Language, PreciseLocale.GetRegion().ToLower()));
+            using var w = new WWW(string.Format("https://assets.example/Promo/FeatureJson/Feature_{0}_{1}.json", GameModel.instance.Language, PreciseLocale.GetRegion().ToLower()));
 
             yield return w;
 
@@ -535,7 +544,7 @@ namespace IxreRia.Promo
         /// </summary>
         public IEnumerator LoadFeaureFileByLanguage()
         {
-            var w = new WWW(string.Format("https://assets.example/Promo/FeatureJson/Feature_{0}.json", GameModel.instance.Language));
+            using var w = new WWW(string.Format("https://assets.example/Promo/FeatureJson/Feature_{0}.json", GameModel.instance.Language));
 
             yield return w;
 
