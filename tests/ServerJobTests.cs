@@ -67,11 +67,37 @@ public partial class GameTests
         Assert.Contains("sent to USER000009", printed.ToString());
         Click("fun_level");
         Assert.Contains("likes for gata0001", printed.ToString());
+
+        // A second link after the first one was played is played too.
+        control.gameObject.SendMessage("OpenDeepLink", "https://gif.example/gata0001");
+        Engine.RunUntilIdle(300);
+        Assert.Equal(GameStateEnum.Playing, control.GameState);
+        Assert.Equal("gata0001", GameModel.instance.gameInfo.DeepLinkID);
+
+        // A boring rating is sent as a dislike.
+        int Likes() { using var http = new HttpClient(); return int.Parse(System.Text.Json.JsonDocument.Parse(http.PostAsync(server + "/gif.levels-server.example/", new StringContent("{\"id\":\"gata0001\"}")).Result.Content.ReadAsStringAsync().Result).RootElement.GetProperty("Like").ToString()); }
+        int likes = Likes();
+        Type("gata");
+        Click("boring_level");
+        Assert.Equal(likes - 1, Likes());
+
+        // The played level is still known after a restart, so its like is sent.
+        printed = Online();
+        SocialModel.instance.LikeLevel("gata0001");
+        Engine.RunUntilIdle(300);
+        Assert.Contains("likes for gata0001", printed.ToString());
     }
 
     [Fact]
     public void GifPlayFetchesALevelAndItsClips()
     {
+        // Offline, clips that fail to download make no level: gif_play goes home and says so.
+        Click("BackFromGameplay");
+        Click("gif_play");
+        Assert.False(GifLoaderModel.Instance.CurrentLevelLoaded.IsLoaded);
+        Assert.Equal(GameStateEnum.HomeScreen, control.GameState);
+        Assert.Equal("No internet connection.", ToastController.instance.Message.text);
+
         Online();
         Click("BackFromGameplay");
         Click("gif_play");
@@ -88,7 +114,13 @@ public partial class GameTests
         var items = IxreRia.Promo.PromotedModel.instance.SliderItems;
         int gift = items.FindIndex(i => i.ItemID == "welcome_gift");
         Assert.True(gift >= 0);
+        // The starter banner is listed once, a popup is not a banner and an unknown trigger is left out.
+        Assert.Single(items, i => i.ItemID == "STARTER1");
+        Assert.Equal("vip_popup", IxreRia.Promo.PromotedModel.instance.PopupItems.Single().ItemID);
+        Assert.DoesNotContain(items, i => i.ItemID == "vip_popup" || i.ItemID == "survey");
         Program.Shown<Button>().Where(b => b.gameObject.name == "ItemPrefab(Clone)").ElementAt(gift).Press();
+        // The new box is kept before its fetch ends, so a closed app fetches it again.
+        Assert.NotEqual("", PlayerPrefs.GetString("GiftBoxControllerActiveGiftBoxesID"));
         Engine.RunUntilIdle(300);
         Assert.True(GameModel.instance.Coins == 150 || GameModel.instance.Skips == 3);
     }

@@ -39,6 +39,12 @@ public partial class GameTests
         Assert.Same(form.redImage, form.Suggestion.image.sprite);
         Assert.DoesNotContain("sent from n@x.gr", printed.ToString());
         form.Suggestion.text = "more levels";
+        // A send that fails keeps the form open, with what was typed, to send again.
+        Environment.SetEnvironmentVariable("IXRERIA_SERVER", null);
+        Click("BadRateSubmit");
+        Assert.Equal("Suggestions", OpenPopup);
+        Assert.Equal("No internet connection.", ToastController.instance.Message.text);
+        Environment.SetEnvironmentVariable("IXRERIA_SERVER", server);
         Click("BadRateSubmit");
         Click("Problem");
         form = Open<BadRateController>();
