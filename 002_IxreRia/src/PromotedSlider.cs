@@ -224,8 +224,8 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
     /// A horizontal velocity above 1100 counts as a swipe and moves one page against the velocity
     /// sign, so dragging left (negative x) goes to the next page. A slower release snaps to the
     /// nearest page, which Update places at x = -pageWidth * page. Example: x = -700 with the
-    /// widths above gives 700 / 327.27 = 2.14, which rounds to page 2. Zeroing the velocity stops ScrollRect inertia from fighting the
-    /// easing.
+    /// widths above gives 700 / 327.27 = 2.14, which rounds to page 2. Zeroing the velocity stops
+    /// ScrollRect inertia from fighting the easing.
     /// </summary>
     public void OnEndDrag(PointerEventData eventData)
     {

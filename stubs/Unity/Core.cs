@@ -504,7 +504,9 @@ namespace UnityEngine
         public static string ToJson(object o) => JsonSerializer.Serialize(o, o.GetType(), opts);
         public static string ToJson(object o, bool pretty) => ToJson(o);
         // As in the engine, objects and scriptable objects are never made from JSON (FromJsonOverwrite fills one).
-        public static T FromJson<T>(string s) => typeof(Object).IsAssignableFrom(typeof(T)) ? throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + "'.") : JsonSerializer.Deserialize<T>(s, opts);
+        public static T FromJson<T>(string s) => typeof(Object).IsAssignableFrom(typeof(T))
+            ? throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + typeof(T).Name + "'.")
+            : JsonSerializer.Deserialize<T>(s, opts);
         public static void FromJsonOverwrite(string s, object o) { var v = JsonSerializer.Deserialize(s, o.GetType(), opts); foreach (var f in o.GetType().GetFields()) f.SetValue(o, f.GetValue(v)); }
     }
 }
