@@ -71,18 +71,18 @@ public class LocalizedButton : MonoBehaviour {
 	public void reloadContent() {
 		if(t != null) {
 			try {
-				string a;
+				string localized;
 
 				// Looks up masterString and optionally upper-cases it. The Text is written only
 				// when the value differs, and lookup errors leave the text unchanged.
 				if(!isUpperCase) {
-					a = SmartLocalization.LanguageManager.Instance.GetTextValue(masterString);
+					localized = SmartLocalization.LanguageManager.Instance.GetTextValue(masterString);
 				} else {
-					a = SmartLocalization.LanguageManager.Instance.GetTextValue(masterString).ToUpper ();
+					localized = SmartLocalization.LanguageManager.Instance.GetTextValue(masterString).ToUpper ();
 				}
 
-				if(a != t.text) {
-					t.text = a;
+				if(localized != t.text) {
+					t.text = localized;
 				}
 			} catch {
 			}

@@ -48,9 +48,9 @@ public class PackageManager : MonoBehaviour{
 			cellList = new List<PackageCell> ();
 		}
 		while (cellList.Count > 0) {
-			GameObject task = cellList [0].gameObject;
+			GameObject cell = cellList [0].gameObject;
 			cellList.RemoveAt (0);
-			Destroy (task);
+			Destroy (cell);
 		}
 
 		if (GameModel.instance.packages != null && GameModel.instance.packages.packages != null) {

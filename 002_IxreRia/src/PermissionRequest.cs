@@ -17,7 +17,7 @@ public class PermissionRequest : MonoBehaviour
 
 	GameControl gc;
 
-	private static System.Action<List<AndroidPermissionRequestResult>> mb;
+	private static System.Action<List<AndroidPermissionRequestResult>> permissionCallback;
 
 	bool Shouldask = true;
 
@@ -28,9 +28,9 @@ public class PermissionRequest : MonoBehaviour
 		gc.ClickityActionDelgate += Clickity;
 		// If any permission in the result is marked never-ask-again, the app settings screen
 		// opens, since the system dialog can no longer appear.
-		// The handler is kept in mb, so a scene loaded again replaces it instead of adding another.
-		AndroidBuddy.OnAndroidPermissionCallback -= mb;
-		mb = delegate (List<AndroidPermissionRequestResult> requestResult){
+		// The handler is kept in permissionCallback, so a scene loaded again replaces it instead of adding another.
+		AndroidBuddy.OnAndroidPermissionCallback -= permissionCallback;
+		permissionCallback = delegate (List<AndroidPermissionRequestResult> requestResult){
 			bool shouldredirect = false;
 			foreach (AndroidPermissionRequestResult p in requestResult) {
 				Debug.Log (p.ToString ());
@@ -42,17 +42,17 @@ public class PermissionRequest : MonoBehaviour
 				AndroidBuddy.Instance.GotoAppSettings ();
 			}
 		};
-		AndroidBuddy.OnAndroidPermissionCallback += mb;
+		AndroidBuddy.OnAndroidPermissionCallback += permissionCallback;
     }
 		
 	public void OnPermissionRequestWriteExternal ()
 	{
-		StatusResponse present = AndroidBuddy.Instance.GetAndroidPermissionStatus ("android.permission.WRITE_EXTERNAL_STORAGE");
-		StatusResponse present2 = AndroidBuddy.Instance.GetAndroidPermissionStatus ("android.permission.READ_EXTERNAL_STORAGE");
+		StatusResponse writeStatus = AndroidBuddy.Instance.GetAndroidPermissionStatus ("android.permission.WRITE_EXTERNAL_STORAGE");
+		StatusResponse readStatus = AndroidBuddy.Instance.GetAndroidPermissionStatus ("android.permission.READ_EXTERNAL_STORAGE");
 
 		// Both permissions must report can-request. If either reports anything else, no popup is
 		// shown.
-		if (present == StatusResponse.PERMISSION_RESPONSE_CAN_REQUEST && present2 == StatusResponse.PERMISSION_RESPONSE_CAN_REQUEST) {
+		if (writeStatus == StatusResponse.PERMISSION_RESPONSE_CAN_REQUEST && readStatus == StatusResponse.PERMISSION_RESPONSE_CAN_REQUEST) {
 			gc.Clickity ("ExternalPermRequestpopup");
 		}
 	}

@@ -38,26 +38,26 @@ namespace IxreRia.Promo
 		/// Fetches again a box whose earlier fetch never finished: it reads the stored gift box ID
 		/// and keeps the old InstanceID, so the later Init(json, "0") leaves that ID unchanged.
 		/// </summary>
-		public void Init( int oldInt )
+		public void Init( int oldInstanceID )
 		{
-			string OldGiftBoxID = PlayerPrefs.GetString ("GiftBoxControllerActiveGiftBoxesIDInstanceID" + oldInt, string.Empty);
+			string OldGiftBoxID = PlayerPrefs.GetString ("GiftBoxControllerActiveGiftBoxesIDInstanceID" + oldInstanceID, string.Empty);
 
-			InstanceID = oldInt;
+			InstanceID = oldInstanceID;
 			Init( OldGiftBoxID );
 		}
 
-		public void Init(string GifBoxIDvar)
+		public void Init(string giftBoxID)
 		{
-			PromotedModel.instance.StartCoroutine( InitEnum(GifBoxIDvar) );
+			PromotedModel.instance.StartCoroutine( InitEnum(giftBoxID) );
 		}
 
-		IEnumerator InitEnum(string GifBoxIDvar)
+		IEnumerator InitEnum(string giftBoxID)
 		{
 			string key = "YOUR_API_KEY";
 
 			string body = string.Empty;
 			body = "{\"apikey\":\"" + key + "\",";
-			body = body + "\"GiftBoxID\":\"" + GifBoxIDvar + "\"";
+			body = body + "\"GiftBoxID\":\"" + giftBoxID + "\"";
 			body += "}";
 
 			var www = new WWW("https://giftbox-api.example/dev/giftbox", System.Text.Encoding.ASCII.GetBytes(body));
@@ -166,9 +166,9 @@ namespace IxreRia.Promo
 			StartCountdown();
 		}
 
-		public void SavePrefetch( string GifBoxIDvar )
+		public void SavePrefetch( string giftBoxID )
 		{
-			PlayerPrefs.SetString( "GiftBoxControllerActiveGiftBoxesIDInstanceID" + InstanceID, GifBoxIDvar );
+			PlayerPrefs.SetString( "GiftBoxControllerActiveGiftBoxesIDInstanceID" + InstanceID, giftBoxID );
 		}
 
 		public void Save()

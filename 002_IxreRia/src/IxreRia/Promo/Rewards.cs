@@ -88,13 +88,13 @@ namespace IxreRia.Promo
 
 			// Show the pop up - after the reward
 
-			UserRewardsPopupVc ad = GameObject.Instantiate( PromotedModel.instance.RewardPopupPrefab.gameObject, Vector3.zero, Quaternion.identity ).GetComponent<UserRewardsPopupVc>();
+			UserRewardsPopupVc popup = GameObject.Instantiate( PromotedModel.instance.RewardPopupPrefab.gameObject, Vector3.zero, Quaternion.identity ).GetComponent<UserRewardsPopupVc>();
 
 			// Add on the pop up!
-			ad.BuildUI( Description,Button,ButtonText,RewardInfo );
+			popup.BuildUI( Description,Button,ButtonText,RewardInfo );
 
 			//**** Get the GameController
-			GameModel.instance.gameControl.addPopup (ad);
+			GameModel.instance.gameControl.addPopup (popup);
 		}
 
 		// Add coins
