@@ -31,7 +31,7 @@ public class GameAnalytics : MonoBehaviour
         // NullReferenceException.
         gameControl = Camera.main.GetComponent<GameControl>();
         gameControl.GameStateChangedDelgate += CurrentGameState;
-        gameControl.ClickityActionDelgate += new GameControl.ClickityAction(Clickity);
+        gameControl.ClickityActionDelgate += Clickity;
         gameControl.ShareAppDelegate += network => SendAnalytics("Share App " + network);
         gameControl.AskForHelpDelegate += network => SendAnalytics("Ask For Help " + network);
         gameControl.RateDelegate += stars => SendAnalytics("Rate " + stars);
@@ -122,11 +122,7 @@ public class GameAnalytics : MonoBehaviour
                 }
                 PlayerPrefs.SetInt("rate_us_level_unity", num);
             }
-            Debug.Log(string.Concat(new object[]
-            {
-                "**** we will rate on ****",
-                GetRateUs()
-            }));
+            Debug.Log("**** we will rate on ****" + GetRateUs());
         }
     }
 

@@ -72,11 +72,11 @@ public class GifLoader : MonoBehaviour
                     // centred band as wide as the video is tall. For example, 640x360 gives
                     // 0.5625, with x starting at 0.21875. For a portrait video the ratio is width
                     // over height and keeps a centred band on the vertical axis.
-                    ratio = (float)mp.Info.GetVideoHeight() / (float)mp.Info.GetVideoWidth();
+                    ratio = (float)mp.Info.GetVideoHeight() / mp.Info.GetVideoWidth();
                 }
                 else
                 {
-                    ratio = (float)mp.Info.GetVideoWidth() / (float)mp.Info.GetVideoHeight();
+                    ratio = (float)mp.Info.GetVideoWidth() / mp.Info.GetVideoHeight();
                 }
 
                 Displays[index].uvRect = mp.Info.GetVideoWidth() >= mp.Info.GetVideoHeight()

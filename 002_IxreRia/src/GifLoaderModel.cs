@@ -91,7 +91,7 @@ public class GifLoaderModel : MonoBehaviour {
 	public void FetchLevel() {
 		StartCoroutine (GetRandomGifLevelEnum (
 			GameModel.instance.Language,
-			new Action<GifInfo, string> (FetchCallback)
+			FetchCallback
 		));
 
 

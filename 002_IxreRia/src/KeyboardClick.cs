@@ -40,7 +40,7 @@ public class KeyboardClick : MonoBehaviour, IPointerDownHandler, IPointerEnterHa
 			if (textElement == null) {
 				textElement = GetComponentInChildren<Text>();
 			}
-			Keyboardbutton.interactable = _isClicked ? false : true;
+			Keyboardbutton.interactable = !_isClicked;
 			// The used look has light text and the button image at alpha 53/255. The normal look
 			// has dark blue text and an opaque image.
 			textElement.color = _isClicked ? new Color(238.0f/255, 243.0f/255, 246.0f/255) : new Color(71.0f/255, 125.0f/255, 163.0f/255);
@@ -72,7 +72,7 @@ public class KeyboardClick : MonoBehaviour, IPointerDownHandler, IPointerEnterHa
 		// Clicks on a key already taken are ignored.
 		if (isClicked) { return; }
 		// The Level's answer decides whether the key stays taken.
-		isClicked = (level.clickKeyboard(this));
+		isClicked = level.clickKeyboard(this);
 	}
 
 	public void reset() {

@@ -59,7 +59,7 @@ public class Level : MonoBehaviour {
 			answers.Add(Answers.answers[j].GetComponent<AnswerButtons>());
 		}
 
-		PreloadLoadedDelgate += new PreloadLoaded(del);
+		PreloadLoadedDelgate += del;
 	}
 
 

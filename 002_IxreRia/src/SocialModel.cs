@@ -70,7 +70,7 @@ public class SocialModel : MonoBehaviour
 	// Use this for initialization
 	void Awake()
 	{
-		UsernameDel += new UsernameDelegate(UsernameChange);
+		UsernameDel += UsernameChange;
 	}
 
 	/// <summary>
@@ -645,7 +645,7 @@ public class SocialModel : MonoBehaviour
 						// Created levels are parsed with MiniJSON and passed to init with true,
 						// unlike played levels, which go straight through JsonUtility.
 						IDictionary d = Json.Deserialize(ss[i]) as IDictionary;
-						Debug.Log(((object)d).ToString());
+						Debug.Log(d.ToString());
 						SocialLevelData socialLevelData = ScriptableObject.CreateInstance<SocialLevelData>();
 						socialLevelData.init(d, true);
 						levelsCreated.Add(socialLevelData);

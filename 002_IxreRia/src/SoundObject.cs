@@ -23,9 +23,9 @@ public class SoundObject : MonoBehaviour
         gc.GameStateChangedDelgate += checkBGM;
         gc.ClickityActionDelgate += clickityDelegate;
         audio = GetComponent<AudioSource>();
-        var @buttons = FindObjectsOfType(typeof(Button));
+        var buttons = FindObjectsOfType(typeof(Button));
 
-        foreach (Button button in @buttons)
+        foreach (Button button in buttons)
         {
             button.onClick.AddListener(() => {
                 Play(SoundType.Tick, button.transform);
@@ -34,7 +34,7 @@ public class SoundObject : MonoBehaviour
     }
 
     public void clickityDelegate(string str){
-        if (str == @"Factory"){
+        if (str == "Factory"){
             isFactory = true;
             DOTween.To(() => bgmaudio.volume, x => bgmaudio.volume = x, 0f, 0.2f).SetTarget(this).OnComplete(() => {
                 bgmaudio.clip = FactoryBGM;

@@ -201,7 +201,7 @@ namespace IxreRia.Promo
 			{
 				UTNotifications.Manager.Instance.Initialize (false, 0, false);
 				UTNotifications.Manager.Instance.ScheduleNotification((int)timetorun, "GiftBoxReady", "GiftBoxReadyText", (int)InstanceID,null,null,-1);
-				yield return new WaitForSeconds((float)timetorun);
+				yield return new WaitForSeconds(timetorun);
 			}
 			yield return null;
 			Unbox ();

@@ -199,10 +199,10 @@ namespace IxreRia.Promo
 				return;
 			}
 			// Add all the Actions to the PromotedItem so we know how to move forward
-			actionClass.StartDelegate += new StartEventHandler( PromotedStart );
+			actionClass.StartDelegate += PromotedStart;
 			// Hooks the trigger's end to PromotedFinish; the image load after this starts only for
 			// fully parsed items.
-			actionClass.EndDelegate += new CompleteEventHandler( PromotedFinish );
+			actionClass.EndDelegate += PromotedFinish;
 
 			ReloadImage( GameModel.instance.Language );
 
