@@ -61,9 +61,8 @@ public class GifCanvasVC : MonoBehaviour
     void NewStill(Texture2D tex, string url)
     {
         RectTransform rT = PreviewImages[Index].GetComponent<RectTransform>();
-        float ratio = 1;
         // This is the slot's width over its height, so a 200x100 slot gives 2.
-        ratio = rT.sizeDelta.x / rT.sizeDelta.y;
+        float ratio = rT.sizeDelta.x / rT.sizeDelta.y;
 
         Debug.Log(ratio);
 

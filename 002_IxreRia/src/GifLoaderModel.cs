@@ -105,11 +105,9 @@ public class GifLoaderModel : MonoBehaviour {
 		}
 
 		LoadedGifLevel levelToFetch;
-		bool Preload = false;
 		if (CurrentLevelLoaded.LevelID == null) {
 			levelToFetch = CurrentLevelLoaded;
 			levelToFetch.IsCurrent = true;
-			Preload = true;
 		} else {
 			levelToFetch = NextLevelLoaded;
 			levelToFetch.IsCurrent = false;

@@ -40,22 +40,17 @@ public class LocalizedButton : MonoBehaviour {
 	}
 
 	void OnEnable(){
-		bool shown = true;
-
 		if(GameModel.instance != null) {
 			// The same key used for clicks decides visibility. A rejected button deactivates
 			// itself.
 			if(!GameModel.instance.ShowButton(altString==string.Empty?masterString:altString)) {
 				gameObject.SetActive(false);
-				shown = false;
 				// OnDisable has already run, so a subscription made now would never be undone.
 				return;
 			}
 		}
 
-		if(shown) {
-			reloadContent();
-		}
+		reloadContent();
 
 		SmartLocalization.LanguageManager.Instance.OnChangeLanguage += languagechanged;
 	}

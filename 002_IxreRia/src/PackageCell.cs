@@ -40,7 +40,6 @@ public class PackageCell : MonoBehaviour {
 		if (!isInitialized) return;
 		reinit ();
 		int nohaydone = 0;
-		string numerofaltantes = "0";
 
 		// A finished tutorial cell returns here, leaving its Button component as it was.
 		if (isTutorial) {
@@ -52,11 +51,8 @@ public class PackageCell : MonoBehaviour {
 		if (GameModel.instance.userInfo.unlockedPackages.Contains (package.PackageID)
 			&& GameModel.instance.userInfo.Levels.ContainsKey(package.PackageID)) {
 			nohaydone = package.numLevels - GameModel.instance.userInfo.Levels [package.PackageID].Count;
-
-			numerofaltantes = ((package.numLevels - GameModel.instance.userInfo.Levels [package.PackageID].Count)).ToString();
 		} else if (GameModel.instance.userInfo.unlockedPackages.Contains (package.PackageID)) {
 			nohaydone = package.numLevels;
-			numerofaltantes = package.numLevels.ToString ();
 		} 
 
 		if (nohaydone == package.numLevels) {

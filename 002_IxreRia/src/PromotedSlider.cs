@@ -232,8 +232,6 @@ public class PromotedSlider : GOHelper, IDragHandler, IEndDragHandler
         if (Mathf.Abs(FeatureRect.velocity.x) > 1100)
         {
             Debug.Log("Swipe");
-            float page = (-Content.anchoredPosition.x - offset) / pageWidth;
-
             pageNum = Clamp(0, SliderItems.Count - 1, pageNum - (int)Mathf.Sign(FeatureRect.velocity.x));
         }
         else
