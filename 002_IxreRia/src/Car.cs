@@ -169,7 +169,7 @@ public class Car : MonoBehaviour
             lastDirection = (int)BestDirectionEnum.right;
             transform.Rotate(Vector3.Cross(transform.forward, transform.right) * 4);
         }
-        else if (lastDirection == 0)
+        else if (lastDirection == (int)BestDirectionEnum.left)
             transform.Rotate(Vector3.Cross(transform.forward, -transform.right) * 4);
         else
             transform.Rotate(Vector3.Cross(transform.forward, transform.right) * 4);

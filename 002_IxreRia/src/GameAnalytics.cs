@@ -92,7 +92,7 @@ public class GameAnalytics : MonoBehaviour
         {
             if (completedLevel <= 9)
             {
-                PlayerPrefs.SetInt("rate_us_level_unity", 9);
+                PlayerPrefs.SetInt(RATE_US_KEY, 9);
             }
             else
             {
@@ -102,25 +102,25 @@ public class GameAnalytics : MonoBehaviour
                 int num = completedLevel + 5;
                 if (num % 5 == 0)
                 {
-                    PlayerPrefs.SetInt("rate_us_level_unity", num + 4);
+                    PlayerPrefs.SetInt(RATE_US_KEY, num + 4);
                     return;
                 }
                 if (num % 6 == 0)
                 {
-                    PlayerPrefs.SetInt("rate_us_level_unity", num + 3);
+                    PlayerPrefs.SetInt(RATE_US_KEY, num + 3);
                     return;
                 }
                 if (num % 7 == 0)
                 {
-                    PlayerPrefs.SetInt("rate_us_level_unity", num + 2);
+                    PlayerPrefs.SetInt(RATE_US_KEY, num + 2);
                     return;
                 }
                 if (num % 8 == 0)
                 {
-                    PlayerPrefs.SetInt("rate_us_level_unity", num + 1);
+                    PlayerPrefs.SetInt(RATE_US_KEY, num + 1);
                     return;
                 }
-                PlayerPrefs.SetInt("rate_us_level_unity", num);
+                PlayerPrefs.SetInt(RATE_US_KEY, num);
             }
             Debug.Log("**** we will rate on ****" + GetRateUs());
         }
@@ -129,7 +129,7 @@ public class GameAnalytics : MonoBehaviour
     private int GetRateUs()
     {
         // Zero means no rating target has been stored yet.
-        return PlayerPrefs.GetInt("rate_us_level_unity", 0);
+        return PlayerPrefs.GetInt(RATE_US_KEY, 0);
     }
 
     private void SendAnalytics(string name)
@@ -155,9 +155,9 @@ public class GameAnalytics : MonoBehaviour
                 int completedLevel = GameModel.instance.CompletedLevel;
                 // The second key records the level that already prompted, so the rating request is
                 // not repeated when Playing recurs at the same level.
-                if (completedLevel == GetRateUs() && PlayerPrefs.GetInt("rate_us_level_unity_level", 0) != completedLevel)
+                if (completedLevel == GetRateUs() && PlayerPrefs.GetInt(RATE_US_KEY_LEVEL, 0) != completedLevel)
                 {
-                    PlayerPrefs.SetInt("rate_us_level_unity_level", completedLevel);
+                    PlayerPrefs.SetInt(RATE_US_KEY_LEVEL, completedLevel);
                     ShowRate("Rate");
                 }
                 break;

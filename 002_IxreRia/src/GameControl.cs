@@ -992,11 +992,11 @@ public class GameControl : MonoBehaviour {
 	{
 		if(button == "AskForSkips")
 		{
-			return GameModel.instance.Coins >= 150;
+			return GameModel.instance.Coins >= GameModel.SkipPrice;
 		}
 		if(button == "AskForLetters")
 		{
-			return GameModel.instance.Coins >= 30;
+			return GameModel.instance.Coins >= GameModel.RevealPrice;
 		}
 		return false;
 	}
@@ -1514,7 +1514,7 @@ public class GameControl : MonoBehaviour {
 		{
 			{ "Language",GameModel.instance.userInfo.Language },
 			{ "Coins",GameModel.instance.userInfo.coins },
-			{ "Country",PlayerPrefs.GetString("Country","unknown") }
+			{ "Country",PlayerPrefs.GetString(GameAnalytics.playerPrefsKey,"unknown") }
 		};
 		if(ButtonPressed != null)
 		{
