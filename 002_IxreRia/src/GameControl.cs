@@ -37,30 +37,30 @@ public class GameControl : MonoBehaviour {
 	/// Each UpdateAccel call moves lowPassValue about 6.7% of the way toward the latest reading;
 	/// the factor is applied once per frame and is not scaled by frame time.
 	/// </summary>
-	private float lowPassFilterFactor = GameControl.accelerometerUpdateInterval / GameControl.lowPassKernelWidthInSeconds; // tweakable
+	private float lowPassFilterFactor = accelerometerUpdateInterval / lowPassKernelWidthInSeconds; // tweakable
 	/// <summary>
 	/// Starts at zero, so the filter needs a number of frames to settle on the resting gravity
 	/// vector; the initial gap of about 1 g squares to about 1, well below the threshold of 10.
 	/// </summary>
 	private Vector3 lowPassValue = Vector3.zero;
 
-	[HeaderAttribute("Purchaser")]
+	[Header("Purchaser")]
 	public Purchaser purchaser;
 
-	[HeaderAttribute("Sounds")]
+	[Header("Sounds")]
 	public SoundObject soundObject;
     /// <summary>
     /// Easing for the full-screen slides between home, gameplay, win, settings and leaderboard;
     /// popup slides in transition use DOTween's default ease, and Pop uses Back eases.
     /// </summary>
-    public Ease ease = DG.Tweening.Ease.OutQuad;
+    public Ease ease = Ease.OutQuad;
 
 	/// <summary>
 	/// StoreCanvasPrefab is what ScreenFromString returns for "Store" and gets instantiated per
 	/// visit; coinText labels are refreshed by UpdateCoins; HomeCanvas entries are all deactivated
 	/// in StartLoading; MainCanvasItems are switched back on by ShouldGoHome and ForceHome.
 	/// </summary>
-	[HeaderAttribute("Canvases")]
+	[Header("Canvases")]
 	public GOHelper StoreCanvasPrefab;
 	public GOHelper StoreCanvas;
 	public List<CanvasGroup> MainCanvasItems;
@@ -73,7 +73,7 @@ public class GameControl : MonoBehaviour {
 	/// WinScreenCanvas, DownloadCanvas, HomeWrapper, TopBarCanvas and HomeCanvasMain are used
 	/// directly as live objects by the state handlers and disableAllBut.
 	/// </summary>
-	[HeaderAttribute("Pop Up Canvases")]
+	[Header("Pop Up Canvases")]
 	public GOHelper GameModeCanvas;
 	public GOHelper ProfileCanvas;
 	public GOHelper UsernameCanvas;
@@ -129,7 +129,7 @@ public class GameControl : MonoBehaviour {
 	/// Index 0 holds the oldest popup and the last index is the top that closePopup removes; Start
 	/// replaces the serialized list with an empty one.
 	/// </summary>
-	[HeaderAttribute("PopUp Stack")]
+	[Header("PopUp Stack")]
 	public List<GOHelper> popupStack;
 	//the popup stack behaves in the following way
 	//lets say the popup stack looks like this
@@ -251,7 +251,7 @@ public class GameControl : MonoBehaviour {
 	/// default) except the Fade transition, which takes all of it; sceneChangeTime is the length of
 	/// each full-screen slide.
 	/// </summary>
-	[HeaderAttribute("PopUp Time")]
+	[Header("PopUp Time")]
 	public float popupTime = 0.35f;
 	public float sceneChangeTime = 0.6f;
 
@@ -721,7 +721,7 @@ public class GameControl : MonoBehaviour {
 		// negative one when no skips are left. With Skips = 2 and numChange = -1, runRevealOne is
 		// called once per character of level.answer, Skips drops to 1, the label shows 1 and the
 		// result is true.
-		DG.Tweening.DOTween.CompleteAll();
+		DOTween.CompleteAll();
 		if(numChange <0 && GameModel.instance.userInfo.Skips <= 0 || numChange >= 0)
 		{
 			GameCanvas.SkipText.TextInv = GameModel.instance.userInfo.Skips.ToString();
@@ -749,7 +749,7 @@ public class GameControl : MonoBehaviour {
 		// least one reveal calls level.runRevealMulti once, adds numChange to Reveals and returns
 		// true, so Reveals 3 with numChange -1 becomes 2. Zero, positive values and an empty
 		// balance only refresh the label and return false.
-		DG.Tweening.DOTween.CompleteAll();
+		DOTween.CompleteAll();
 		if(numChange <0 && GameModel.instance.Reveals <=0 || numChange >= 0)
 		{
 			GameCanvas.LetterText.TextInv = GameModel.instance.Reveals.ToString();
@@ -2072,7 +2072,7 @@ public class GameControl : MonoBehaviour {
 		PlayerPrefs.SetString ("idDay", GameModel.instance.gameInfo.idDay);
 		GameState = GameStateEnum.ShouldWin;
 		WinScreenCanvas.Wrapper.canvasGroup.alpha = 0;
-		DOTween.To(() => WinScreenCanvas.Wrapper.canvasGroup.alpha , x => WinScreenCanvas.Wrapper.canvasGroup.alpha = x, 1, 0.35f).SetEase(DG.Tweening.Ease.OutSine);
+		DOTween.To(() => WinScreenCanvas.Wrapper.canvasGroup.alpha , x => WinScreenCanvas.Wrapper.canvasGroup.alpha = x, 1, 0.35f).SetEase(Ease.OutSine);
 	}
 
 
@@ -2122,7 +2122,7 @@ public class GameControl : MonoBehaviour {
 				level.ToggleAnswersGameObject (false);
 
 				CanvasGroup cg = WinScreenCanvas.Wrapper.canvasGroup;
-				DOTween.To (() => cg.alpha, x => cg.alpha = x, 1, 0.35f).SetEase (DG.Tweening.Ease.OutSine).OnComplete (
+				DOTween.To (() => cg.alpha, x => cg.alpha = x, 1, 0.35f).SetEase (Ease.OutSine).OnComplete (
 					() => 
 					{
 						GameModel.instance.WonLevel ();
@@ -2158,7 +2158,7 @@ public class GameControl : MonoBehaviour {
 				level.ToggleAnswersGameObject (false);
 
 				CanvasGroup cg = WinScreenCanvas.Wrapper.canvasGroup;
-				DOTween.To (() => cg.alpha, x => cg.alpha = x, 1, 0.35f).SetEase (DG.Tweening.Ease.OutSine).OnComplete (
+				DOTween.To (() => cg.alpha, x => cg.alpha = x, 1, 0.35f).SetEase (Ease.OutSine).OnComplete (
 					() => 
 					{
 						GameModel.instance.WonLevel ();
@@ -2578,11 +2578,11 @@ public class GameControl : MonoBehaviour {
 			SceneIn [i].canvasGroup.interactable = false;
 			SceneIn [i].canvasGroup.alpha = 0;
 			CanvasGroup cg1 = SceneIn [i].canvasGroup;
-			DOTween.To (() => cg1.alpha, x => cg1.alpha = x, 1, sceneChangeTime).SetDelay (delay).SetEase (DG.Tweening.Ease.InSine);
+			DOTween.To (() => cg1.alpha, x => cg1.alpha = x, 1, sceneChangeTime).SetDelay (delay).SetEase (Ease.InSine);
 		}
 		SceneOut.canvasGroup.interactable = false;
 		CanvasGroup cg = SceneOut.canvasGroup;
-		DOTween.To (() => cg.alpha, x => cg.alpha = x, 0, sceneChangeTime).SetEase (DG.Tweening.Ease.OutSine).SetDelay (delay).OnComplete (() => 
+		DOTween.To (() => cg.alpha, x => cg.alpha = x, 0, sceneChangeTime).SetEase (Ease.OutSine).SetDelay (delay).OnComplete (() => 
 			{
 				SceneOut.Active = false;
 				foreach (GOHelper g in SceneIn) {
@@ -2893,7 +2893,7 @@ public class GameControl : MonoBehaviour {
 					if(popup.NeedsFade)
 					{
 						popup.canvasGroup.alpha = 0;
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.canvasGroup.interactable = true;
 							});
@@ -2911,7 +2911,7 @@ public class GameControl : MonoBehaviour {
 					// exit; without NeedsFade the popup stays active at its off-screen position.
 					if(popup.NeedsFade)
 					{
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.Active = false;
 								setInteractable (true);
@@ -2948,7 +2948,7 @@ public class GameControl : MonoBehaviour {
 					if(popup.NeedsFade)
 					{
 						popup.canvasGroup.alpha = 0;
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.canvasGroup.interactable = true;
 							});
@@ -2963,7 +2963,7 @@ public class GameControl : MonoBehaviour {
 					popup.Wrapper.rectTransform.DOAnchorPos(v,popupTime);
 					if(popup.NeedsFade)
 					{
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.Active = false;
 								setInteractable (true);
@@ -3000,7 +3000,7 @@ public class GameControl : MonoBehaviour {
 					if(popup.NeedsFade)
 					{
 						popup.canvasGroup.alpha = 0;
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.canvasGroup.interactable = true;
 							});
@@ -3015,7 +3015,7 @@ public class GameControl : MonoBehaviour {
 					popup.Wrapper.rectTransform.DOAnchorPos(v,popupTime);
 					if(popup.NeedsFade)
 					{
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.Active = false;
 								setInteractable (true);
@@ -3051,7 +3051,7 @@ public class GameControl : MonoBehaviour {
 					if(popup.NeedsFade)
 					{
 						popup.canvasGroup.alpha = 0;
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.canvasGroup.interactable = true;
 							});
@@ -3067,7 +3067,7 @@ public class GameControl : MonoBehaviour {
 					popup.Wrapper.rectTransform.DOAnchorPos(v,popupTime);
 					if(popup.NeedsFade)
 					{
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.Active = false;
 								setInteractable (true);
@@ -3087,7 +3087,7 @@ public class GameControl : MonoBehaviour {
 				else
 				{
 					canvasIn.alpha = 0;
-					DOTween.To (() => canvasIn.alpha, x => canvasIn.alpha = x, 1, popupTime).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+					DOTween.To (() => canvasIn.alpha, x => canvasIn.alpha = x, 1, popupTime).SetEase (Ease.Linear).OnComplete (() => 
 						{
 							popup.canvasGroup.interactable = true;
 						});
@@ -3104,7 +3104,7 @@ public class GameControl : MonoBehaviour {
 				}
 				else
 				{
-					DOTween.To (() => canvasIn.alpha, x => canvasIn.alpha = x, 0, popupTime).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+					DOTween.To (() => canvasIn.alpha, x => canvasIn.alpha = x, 0, popupTime).SetEase (Ease.Linear).OnComplete (() => 
 						{
 							popup.Active = false;
 							setInteractable (true);
@@ -3140,7 +3140,7 @@ public class GameControl : MonoBehaviour {
 					if(popup.NeedsFade)
 					{
 						popup.canvasGroup.alpha = 0;
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1,popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 1,popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.canvasGroup.interactable = true;
 							});
@@ -3156,7 +3156,7 @@ public class GameControl : MonoBehaviour {
 					popup.Wrapper.rectTransform.DOScale(Vector3.zero,popupTime).SetEase(Ease.InBack);
 					if(popup.NeedsFade)
 					{
-						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (DG.Tweening.Ease.Linear).OnComplete (() => 
+						DOTween.To (() => popup.canvasGroup.alpha, x => popup.canvasGroup.alpha = x, 0, popupTime/2).SetEase (Ease.Linear).OnComplete (() => 
 							{
 								popup.Active = false;
 								setInteractable (true);

@@ -22,8 +22,8 @@ namespace IxreRia.Promo
 
         public delegate void SliderAction();
 
-        public PromotedModel.SliderAction SliderLoadedDelegate;
-        public PromotedModel.SliderAction SliderInvalidDelegate;
+        public SliderAction SliderLoadedDelegate;
+        public SliderAction SliderInvalidDelegate;
 
         public bool SliderReady = false;
 
@@ -415,7 +415,7 @@ namespace IxreRia.Promo
 
             if (GameModel.instance.NumLaunches < 3)
             {
-                var LanguageImage = string.Format("https://assets.example/Promo/LanguageCard_Feature.png");
+                var LanguageImage = "https://assets.example/Promo/LanguageCard_Feature.png";
                 var LanguageInput = "{" +
                     "\"ItemID\": \"Language1\"," +
                     "\"ImageFileNames\": \"" + LanguageImage + "\"," +
