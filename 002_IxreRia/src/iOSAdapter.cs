@@ -34,12 +34,12 @@ public class iOSAdapter : MonoBehaviour {
 
 			// Nothing is imported when no level list is reported.
 			if (!iOSLevelsString.Equals(String.Empty)) {
-				List<string> maiOSLevelNum = iOSLevelsText.text.Split(',').ToList();
+				List<string> bundledLevelOrder = iOSLevelsText.text.Split(',').ToList();
 				List<string> iOSLevelList = iOSLevelsString.Split(',').ToList();
 				float iOSLevelsCount = 0;
-				for (int i=0; i < maiOSLevelNum.Count; i++) {
+				for (int i=0; i < bundledLevelOrder.Count; i++) {
 					for (int j=0; j < iOSLevelList.Count; j++) {
-						if (iOSLevelList[j] == maiOSLevelNum[i]) {
+						if (iOSLevelList[j] == bundledLevelOrder[i]) {
 							// Adds the bundled position of each matched level. For example,
 							// matches at positions 10 and 20 with two reported levels average to
 							// 15.
